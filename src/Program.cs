@@ -129,7 +129,7 @@ namespace peltaza
                 if (num % 11 == 0)
                 {
                     ((System.Windows.Controls.Button)sender).Content = num + "/" + height;
-                    this.DoEvents();
+                    DoEvents();
                 }
             }
             System.IntPtr destination = scan;
@@ -252,7 +252,7 @@ namespace peltaza
         private void cgn_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
         {
 
-            this.DoEvents();
+            DoEvents();
             this.ccp.Visibility = System.Windows.Visibility.Hidden;
             if (Cdh != null)
                 this.Cdh.Visibility = System.Windows.Visibility.Hidden;
@@ -809,7 +809,7 @@ namespace peltaza
             double y = this.scr.VerticalOffset;
             this.el.Margin = new System.Windows.Thickness(0.0, 0.0, 0.0, 0.0);
             this.scr.ScrollToVerticalOffset(0.0);
-            this.DoEvents();
+            DoEvents();
             System.Windows.Media.Imaging.RenderTargetBitmap renderTargetBitmap = new System.Windows.Media.Imaging.RenderTargetBitmap((int)this.inkCanvas.ActualWidth, (int)this.inkCanvas.ActualHeight, 96.0, 96.0, System.Windows.Media.PixelFormats.Default);
             renderTargetBitmap.Render(this.inkCanvas);
             System.Windows.Rect rect = new System.Windows.Rect(0.0, 0.0,

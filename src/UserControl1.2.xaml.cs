@@ -21,7 +21,6 @@ namespace peltaza
     using System.Windows.Media.Imaging;
     using System.Windows.Shapes;
     using System.Windows.Threading;
-    using UsingYo;
 
     /// <summary>
     /// UserControl1.xaml 的交互逻辑

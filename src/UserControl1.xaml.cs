@@ -23,7 +23,6 @@ using System.Windows.Media.Imaging;
 using System.IO;
 using System.Security.Cryptography;
 using System.Windows.Input;
-using DBH;
 using System.Windows.Input.StylusPlugIns;
 using System.Windows.Threading;
 using System.Drawing.Imaging;
@@ -820,7 +819,7 @@ namespace peltaza
                 }
                 // The background colour is read from pixel (1,1) and stored in BKColor for the ink
                 // colour check in StrokesChanged.
-                System.Drawing.Color co = Img01.GetPixel(1, 1);
+                System.Drawing.Color co = Img1.GetPixel(1, 1);
                 WhiteColor.R = co.R;
                 WhiteColor.G = co.G;
                 WhiteColor.B = co.B;
@@ -844,7 +843,7 @@ namespace peltaza
                     color.A = 255;
                     color.B = 0;
                     inkCanvas.DefaultDrawingAttributes.Color = color;
-                    Canvas.SetLeft(ec, 80 + Canvas.GetLeft(image) + 4.6);
+                    Canvas.SetLeft(ec, 40 + Canvas.GetLeft(image) + 4.6);
                     color.R = 2;
                     color.G = 48;
                     color.B = 2;
