@@ -1,5 +1,8 @@
 using System.Drawing;
 using System.Drawing.Imaging;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
 using peltaza;
 using Xunit;
 
@@ -10,6 +13,21 @@ public class FormCapTests
 		Bitmap b = new Bitmap(w, h, PixelFormat.Format32bppArgb);
 		using (Graphics g = Graphics.FromImage(b)) g.Clear(c);
 		return b;
+	}
+
+	static T Field<T>(FormCap f, string name)
+	{
+		return (T)typeof(FormCap).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
+	}
+
+	static void Call(FormCap f, string name, params object[] args)
+	{
+		typeof(FormCap).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(f, args);
+	}
+
+	static Size SavedSize(string file)
+	{
+		using (Image p = Image.FromFile(file)) return p.Size;
 	}
 
 	[Fact]
@@ -39,5 +57,38 @@ public class FormCapTests
 		b = Filled(2, 2, Color.FromArgb(255, 128, 255, 0));
 		FormCap.BitmapGammaAdjust(b, 2, 2, 2);
 		Assert.Equal(Color.FromArgb(255, 64, 255, 0), b.GetPixel(0, 0));
+	}
+
+	[Fact]
+	public void SnapshotSavesTurnedPhotoAndThumbnail_TrackBarReleaseRetakesIt()
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "zp" + System.Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dir);
+		string cwd = Directory.GetCurrentDirectory();
+		Directory.SetCurrentDirectory(dir);
+		try
+		{
+			using (FormCap form = new FormCap())
+			{
+				// The form's Load opens the camera this way; Load itself names a WPF type, which Mono lacks.
+				PictureBox show = Field<PictureBox>(form, "pictureBoxShow");
+				Field<ClassVedioCapture>(form, "VC").Initialize(show, show.Width, show.Height);
+
+				Call(form, "btnShnapShot_Click", null, null);
+				Assert.Equal(1, form.captri);
+				Assert.Equal(new Size(show.Height, show.Width), SavedSize("zp1.bmp"));
+				Assert.Single(Field<Panel>(form, "pim").Controls);
+
+				// Releasing a track bar with no turn takes a new photo over zp1.bmp and its thumbnail.
+				Field<TrackBar>(form, "trackShu").Value = 0;
+				Call(form, "trackShu_MouseUp", null, null);
+				Assert.Equal(show.Size, SavedSize("zp1.bmp"));
+				Assert.Same(Field<PictureBox>(form, "pictureBox1").Image, Field<PictureBox[]>(form, "pBox")[1].Image);
+			}
+		}
+		finally
+		{
+			Directory.SetCurrentDirectory(cwd);
+		}
 	}
 }
