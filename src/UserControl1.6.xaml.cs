@@ -2,7 +2,8 @@
  * Small helpers of the pane. buttC marks a button as busy while a long job runs: step 1 keeps its
  * caption in buttC0 and shows "...", step 2 puts the caption back. StrokeN makes the marker stroke
  * that goes with a filled outline: it lies above the canvas, so undo takes the fill with it and
- * pane sync passes the fill colour on. buttonSvPNG_Click saves the edited bitmap back to its file.
+ * pane sync passes the fill colour on. buttonSvPNG_Click saves the edited bitmap back to its file,
+ * and sliderfs_ValueChanged zooms the pane.
  */
 using System.Windows;
 using System.Windows.Controls;
@@ -59,6 +60,13 @@ namespace peltaza
             buttC(sender, 1);
             Img1.Save(pngnm, System.Drawing.Imaging.ImageFormat.Png);
             buttC(sender, 2);
+        }
+        /// <summary>
+        /// Zooms the pane like MainWindow's per-pane sliders: value 10 is scale 1.
+        /// </summary>
+        private void sliderfs_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+        {
+            setB((long)sliderfs.Value);
         }
     }
 }
