@@ -100,6 +100,9 @@ namespace O2S.Components.PDFRender4NET
         {
             var doc = new PrintDocument();
             doc.PrinterSettings = settings.PrinterSettings;
+            // Each page's settings are cloned from DefaultPageSettings; Mono's keeps a PrinterSettings of its own
+            // (.NET Framework's already holds these), so MaximumPage and ToPage are read from the caller's.
+            doc.DefaultPageSettings.PrinterSettings = settings.PrinterSettings;
             // new PaperSize() is 0 × 0: that keeps the printer's paper.
             if (settings.PaperSize != null && settings.PaperSize.Width > 0 && settings.PaperSize.Height > 0)
                 doc.DefaultPageSettings.PaperSize = settings.PaperSize;
