@@ -796,6 +796,7 @@ namespace peltaza
                     bd.Width = this.Width;
                 }
                 System.Windows.Media.Color WhiteColor = new System.Windows.Media.Color();
+                // Outside bji, Img01 is the copy that a PDF import handed over for 恢复.
                 if (bji && Img01 != null)
                 {
                     Img01.Dispose();
@@ -817,9 +818,6 @@ namespace peltaza
                     inkCanvas.EditingMode = InkCanvasEditingMode.None;
                     ccp.Visibility = System.Windows.Visibility.Visible;
                 }
-                // Otherwise Img00 and Img01 stay as the PDF import handed them, and Img02 is the
-                // backup that 撤销 and 恢复 need.
-                else Img02 = (Bitmap)Img1.Clone();
                 // The background colour is read from pixel (1,1) and stored in BKColor for the ink
                 // colour check in StrokesChanged.
                 System.Drawing.Color co = Img1.GetPixel(1, 1);

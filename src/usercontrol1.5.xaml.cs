@@ -88,6 +88,8 @@ namespace peltaza
         public void SetBitmap(System.Drawing.Bitmap Img0,string nm) {
             buttonSvPNG.ToolTip = "重新保存，到 " + nm; 
             Img1 = Img0;
+            // The one-step backup that 撤销 and 恢复 need before the first edit.
+            Img02 = (System.Drawing.Bitmap)Img0.Clone();
             pngnm = nm;
             GridPNG.Visibility = Visibility.Visible;
             // Ink editing stays off until other code sets a different mode.
