@@ -413,6 +413,7 @@ namespace peltaza {
 								Close();
 							}
 							else if (nm == "js") {//[js]
+								btl_MouseDown(null, null);
 								btl_Click(null, null);
 							}
 							else if (nm == "xp" | nm == "2") {//[2]
