@@ -57,8 +57,8 @@ namespace peltaza
         /// the four bytes of the top-left pixel. Rows with content are always kept, and blank rows
         /// are kept only at odd indices, so each blank run is roughly halved. Kept rows are packed
         /// upward in a byte copy, and the bitmap is then cut to the kept height num. For example,
-        /// if rows 0 and 5 hold content and rows 1–4 are blank, rows 0, 1 and 3 land in slots 0, 1
-        /// and 2.
+        /// if rows 0 and 5 hold content and rows 1–4 are blank, rows 0, 1, 3 and 5 land in slots 0,
+        /// 1, 2 and 3.
         /// </summary>
         private void buth_Click(object sender, System.Windows.RoutedEventArgs e)
         {
@@ -86,10 +86,10 @@ namespace peltaza
             byte b2 = array2[1];
             byte b3 = array2[2];
             byte b4 = array2[3];
-            for (int i = 0; i < height - 1; i++)
+            for (int i = 0; i < height; i++)
             {
                 bool flag = false;
-                for (int j = 0; j < width - 1; j++)
+                for (int j = 0; j < width; j++)
                 {
                     // The byte offset of pixel j in row i is (row * width + column) * 4.
                     int num3 = (i * width + j) * 4;
@@ -107,7 +107,7 @@ namespace peltaza
                 // survives depends on whether num advances below; otherwise the next row
                 // overwrites it. Since num never exceeds i, no row that is still unread gets
                 // overwritten.
-                for (int k = 0; k < width - 1; k++)
+                for (int k = 0; k < width; k++)
                 {
                     int num4 = (num * width + k) * 4;
                     int num5 = (i * width + k) * 4;
@@ -140,6 +140,7 @@ namespace peltaza
             System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(width, num);
             System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(bitmap);
             graphics.DrawImage(this.Img1, 0, 0, width, height);
+            graphics.Dispose();
             this.Img1.Dispose();
             this.Img1 = bitmap;
             this.Img121(this.Img1);
@@ -505,8 +506,8 @@ namespace peltaza
                 OffsetY = this.scr.VerticalOffset + this.Height - 200.0 - strokes.GetBounds().Bottom
             }, false);
             this.inkCanvas.Strokes.Add(strokes);
-            // szyds is set to sksel here, not to the loaded strokes.
-            this.szyds = this.sksel;
+            // The loaded strokes become szyds with szyd on, so they can be moved at once.
+            this.szyds = strokes;
             this.szyd = true;
         }
         /// <summary>
@@ -857,12 +858,12 @@ namespace peltaza
             System.Windows.Input.StylusPoint item = default(System.Windows.Input.StylusPoint);
             System.Windows.Ink.StrokeCollection strokeCollection = new System.Windows.Ink.StrokeCollection();
             int count = stylusPoints.Count;
-            double num = System.Math.Sqrt(System.Math.Pow(stylusPoints[count - 1].X - stylusPoints[count - this.Nweiba - 1].X, 2.0) + System.Math.Pow(stylusPoints[count - 1].Y - stylusPoints[count - this.Nweiba - 1].Y, 2.0));
-            if (num < (double)(this.Nweiba * 2))
+            if (count < this.Nweiba * 2)
             {
                 return;
             }
-            if (count < this.Nweiba * 2)
+            double num = System.Math.Sqrt(System.Math.Pow(stylusPoints[count - 1].X - stylusPoints[count - this.Nweiba - 1].X, 2.0) + System.Math.Pow(stylusPoints[count - 1].Y - stylusPoints[count - this.Nweiba - 1].Y, 2.0));
+            if (num < (double)(this.Nweiba * 2))
             {
                 return;
             }

@@ -31,7 +31,8 @@ namespace peltaza
         /// Loads the box records for a slide file. The sidecar path comes from swapping the last
         /// three characters for "txt", so "s1.bmp" becomes "s1.txt". The text is ignored when the
         /// slide was written more than 10 seconds after it. Any exception while reading or parsing
-        /// is swallowed, which leaves the boxes as they were.
+        /// is swallowed. A malformed record stops byyy part way, after the old boxes were removed
+        /// and tdh and Nbd were replaced, so only the boxes before that record are shown.
         /// </summary>
         public void setF(string f, long i)
         {
@@ -141,9 +142,9 @@ namespace peltaza
             tN = 0;
 
             // The strip is split into 16 equal slots. With width 320 and X = 50, the slot is 2, so
-            // bytes 6–8 are read.
+            // bytes 6–8 are read. A pointer that leaves past either end takes the end slot.
             int clrN = (int)(p.X * 16.0 / image.Width);
-            clrN = clrN * 3; p.X = 0;
+            clrN = Math.Min(Math.Max(clrN, 0), 15) * 3; p.X = 0;
 
             System.Windows.Media.Color c; c = new System.Windows.Media.Color();
 
@@ -578,7 +579,7 @@ namespace peltaza
 
             if (s.Length < Bdh.Value * 20 + 18) return;
 
-            s = s.Substring((int)Bdh.Value * 20, 20);
+            s = s.Substring((int)Bdh.Value * 20, 18);
             bb.Margin = new Thickness(int.Parse(s.Substring(0, 4)) - 1, int.Parse(s.Substring(4, 5)) - 1, 0, 0);
             bb.Width = int.Parse(s.Substring(9, 4)) + 2;
             bb.Height = int.Parse(s.Substring(13, 4)) + 2;
@@ -747,9 +748,9 @@ namespace peltaza
                 // brighten/darken skip pixels that match it.
                 System.Drawing.Color cY = Img1.GetPixel(1, 1);
 
-                if (!radiozi.IsChecked.Value)
+                if (!radiozi.IsChecked.Value & n != 11)
                 {
-                    //不是输入文字的话，就不出现从左下往右上拉的情况。
+                    //不是输入文字或画直线的话，就不出现从左下往右上拉的情况。
                     if (pt1.Y >= pt2.Y) return;
                     if (pt1.X >= pt2.X) return;
                 }
@@ -775,6 +776,7 @@ namespace peltaza
                     {
                         g.DrawString(tadd.Text, f, b, (float)pt2.X, (float)pt2.Y);
                     }
+                    g.Dispose(); b.Dispose(); p.Dispose();
                     tadd.Visibility = System.Windows.Visibility.Hidden;
                     radioYD.IsChecked = true;//等于有移动操作了
                 }
@@ -787,6 +789,7 @@ namespace peltaza
                     System.Drawing.Pen p = new System.Drawing.Pen(clor, (float)inkCanvas.DefaultDrawingAttributes.Width);
 
                     g.DrawLine(p, (float)edp[0].X, (float)edp[0].Y, (float)edp[1].X, (float)edp[1].Y);
+                    g.Dispose(); p.Dispose();
                 }
                 else if (n == 6)
                 {
@@ -912,6 +915,7 @@ namespace peltaza
             if (yidksed == 1) bQY = false;
 
             bool b = chkTM.IsChecked.Value;
+            if (fromb == 1) if (image2m != null) image2m.Dispose();
             if (fromb == 1) image2m = new System.Drawing.Bitmap((int)pt2.X - (int)pt1.X, (int)pt2.Y - (int)pt1.Y);
             int m = Img1.Height;
             int m2 = Img1.Width;

@@ -197,11 +197,11 @@ namespace peltaza
 
             if (TouchId3 == e.TouchDevice.Id)
             {
-                // A third finger within 20 px of the second hands stN to xux. A third finger
-                // farther away starts a polyline (duobx) and adds its position as a vertex.
+                // A third finger within 20 px of the second hands stN, if any, to xux. A third
+                // finger farther away starts a polyline (duobx) and adds its position as a vertex.
                 if ((pt3.X - pt2.X) * (pt3.X - pt2.X) + (pt3.Y - pt2.Y) * (pt3.Y - pt2.Y) < 20 * 20)
                 {
-                    xux(stN);
+                    if (stN != null) xux(stN);
                 }
                 else
                 {
@@ -290,13 +290,13 @@ namespace peltaza
                 {
                     // In polyline mode, a fourth finger more than 20 px from the third adds
                     // another vertex. One that lands close to the third completes a parallelogram
-                    // from the first three vertices of stN.
+                    // from the first three vertices of stN, if there is a stroke.
                     pt4 = e.GetTouchPoint(inkCanvas).Position;
                     if ((pt3.X - pt4.X) * (pt3.X - pt4.X) + (pt3.Y - pt4.Y) * (pt3.Y - pt4.Y) > 20 * 20)
                     {
                         zhixian(pt4);
                     }
-                    else
+                    else if (stN != null)
                     {
                         // pxsbx stops TouchMove from dragging the last polyline vertex once the
                         // shape has been completed.
@@ -458,8 +458,8 @@ namespace peltaza
         void inkCanvas_TouchMove(object sender, TouchEventArgs e)
         {
             // One finger draws freehand, skipped when id equals idFc. Samples closer than √30 ≈
-            // 5.5 px to the previous one are ignored. Each accepted move appends the previous
-            // sample pt1 and then makes the current point the new pt1.
+            // 5.5 px to the previous one are ignored. Each accepted move appends the current
+            // point and then makes it the new pt1.
             if (dt == 0)
             {
                 if (id == idFc) return;
@@ -479,7 +479,7 @@ namespace peltaza
                     stN.DrawingAttributes.IgnorePressure = true;
                     inkCanvas.Strokes.Add(stN);
                 }
-                else stN.StylusPoints.Add(p2p(pt1));
+                else stN.StylusPoints.Add(p2p(p2));
                 pt1 = p2;
             }
 
@@ -790,10 +790,16 @@ namespace peltaza
         /// Drags the last vertex of stN to p1. Its X or Y snaps to any earlier vertex within 10 px,
         /// so edges become vertical or horizontal. Later vertices override earlier ones. For
         /// example, with an earlier vertex at (100,40), a finger at (106,200) becomes (100,200).
+        /// It does nothing when there is no current stroke.
         /// </summary>
         void zhixx(Point p1)
         {
             pp.X = p1.X - 0; pp.Y = p1.Y;
+
+            if (stN == null)
+            {
+                return;
+            }
             for (int i = 0; i < stN.StylusPoints.Count - 1; i++)
             {
                 if (Math.Abs(stN.StylusPoints[i].X - pp.X) < 10) pp.X = stN.StylusPoints[i].X;
