@@ -55,6 +55,7 @@ namespace peltaza
             using (System.IO.MemoryStream ms = new System.IO.MemoryStream())
             {
                 bt.Save(ms, DI.ImageFormat.Png);
+                bt.Dispose();
                 BitmapImageTemp.BeginInit();
                 BitmapImageTemp.StreamSource = ms;
                 BitmapImageTemp.CacheOption = BitmapCacheOption.OnLoad;
@@ -179,8 +180,13 @@ namespace peltaza
                         if (System.IO.File.Exists(sPath + "Microsoft.Office.Interop.Word.dll"))
                         {
                             // The conversion always writes to the same file in sPath, overwriting
-                            // the previous result, and the path is then treated as a PDF.
-                            WordToPdf(sExt, sPath + "Word转.pdf");
+                            // the previous result, and the path is then treated as a PDF. A failed
+                            // conversion ends the drop, so no earlier Word转.pdf is shown.
+                            if (!WordToPdf(sExt, sPath + "Word转.pdf"))
+                            {
+                                MessageBox.Show("Word文件转换失败。");
+                                return;
+                            }
                             sExt = sPath + "Word转.pdf";
                             sex = ".pdf";
                         }
@@ -224,8 +230,8 @@ namespace peltaza
         /// <summary>
         /// Starts a Word instance, opens sourcePath with default options and exports it as a
         /// print-optimized PDF of the whole document with bookmarks from Word headings. Then it
-        /// closes the document and quits Word. Any exception from opening, exporting, closing or
-        /// quitting makes it return false.
+        /// closes the document and quits Word, in finally when a step threw. Any exception from
+        /// opening, exporting, closing or quitting makes it return false.
         /// </summary>
         public bool WordToPdf(object sourcePath, String targetPath)
         {
@@ -272,7 +278,11 @@ namespace peltaza
             }
             finally
             {
-
+                // After a throw the document is still open and Word still runs: close and quit here.
+                if (wordDocument != null)
+                    try { wordDocument.Close(ref missingValue, ref missingValue, ref missingValue); } catch { }
+                if (appWord != null)
+                    try { appWord.Quit(ref missingValue, ref missingValue, ref missingValue); } catch { }
             }
             return result;
         }
@@ -292,46 +302,56 @@ namespace peltaza
             D.Graphics g;
             int pdfHeight = 0, pdfWidth = 0;
             PDFFile pdfFile = PDFFile.Open(nm);
-            // The second argument is 105 × 2.542 ≈ 266.9, used for every page.
-            D.Bitmap pdfPageImage = pdfFile.GetPageImage(0, Convert.ToSingle(b) * 2.542F);
-            //取得图片宽，高
-            pdfWidth = pdfPageImage.Width;
-            // The whole canvas is sized from the first page. Each page gets a slot of pdfHeight +
-            // 2 pixels, so a 1000-pixel-high page in a 3-page file makes a 3006-pixel image.
-            pdfHeight = pdfPageImage.Height;
-            //生成一个高度为(pdfHeight+2)*PDF文件总页数，宽度为pdfWidth的图片
-            img = new D.Bitmap(pdfWidth, (pdfHeight + 2) * pdfFile.PageCount);
-            //通过图片生成绘图对像
-            g = D.Graphics.FromImage(img);
-
-            D.Pen pen = new D.Pen(D.Brushes.Gray, 2);
-            //循环读取PDF中的每页图片，并绘制到创建的图片中
-            for (int i = 1; i <= pdfFile.PageCount; i++)
+            try
             {
-                if (i != 1)
-                {
-                    // For page 2 of that example, the gray 2-pixel separator is drawn at y = 1002
-                    // − 2 = 1000, inset 5 pixels from each side, and the page image starts at y =
-                    // 1002.
-                    pdfPageImage = pdfFile.GetPageImage(i - 1, Convert.ToSingle(b) * 2.542F);
-                    g.DrawLine(pen, new D.PointF(5, (pdfHeight + 2) * (i - 1) - 2),
-                        new D.PointF(pdfWidth - 5, (pdfHeight + 2) * (i - 1) - 2));
-                }
+                // The second argument is 105 × 2.542 ≈ 266.9, used for every page.
+                D.Bitmap pdfPageImage = pdfFile.GetPageImage(0, Convert.ToSingle(b) * 2.542F);
+                //取得图片宽，高
+                pdfWidth = pdfPageImage.Width;
+                // The whole canvas is sized from the first page. Each page gets a slot of pdfHeight +
+                // 2 pixels, so a 1000-pixel-high page in a 3-page file makes a 3006-pixel image.
+                pdfHeight = pdfPageImage.Height;
+                //生成一个高度为(pdfHeight+2)*PDF文件总页数，宽度为pdfWidth的图片
+                img = new D.Bitmap(pdfWidth, (pdfHeight + 2) * pdfFile.PageCount);
+                //通过图片生成绘图对像
+                g = D.Graphics.FromImage(img);
 
-                g.DrawImage(pdfPageImage, 0, (pdfHeight + 2) * (i - 1), pdfPageImage.Width, pdfPageImage.Height);
-                // Each page bitmap is disposed right after drawing, so only one rendered page is
-                // held at a time.
-                pdfPageImage.Dispose();
-            }
-            //生成文件
-            nm = sPath + "pdf.Png";
-            img.Save(nm, DI.ImageFormat.Png);
+                D.Pen pen = new D.Pen(D.Brushes.Gray, 2);
+                //循环读取PDF中的每页图片，并绘制到创建的图片中
+                for (int i = 1; i <= pdfFile.PageCount; i++)
+                {
+                    if (i != 1)
+                    {
+                        // For page 2 of that example, the gray 2-pixel separator is drawn at y = 1002
+                        // − 2 = 1000, inset 5 pixels from each side, and the page image starts at y =
+                        // 1002.
+                        pdfPageImage = pdfFile.GetPageImage(i - 1, Convert.ToSingle(b) * 2.542F);
+                        g.DrawLine(pen, new D.PointF(5, (pdfHeight + 2) * (i - 1) - 2),
+                            new D.PointF(pdfWidth - 5, (pdfHeight + 2) * (i - 1) - 2));
+                    }
+
+                    g.DrawImage(pdfPageImage, 0, (pdfHeight + 2) * (i - 1), pdfPageImage.Width, pdfPageImage.Height);
+                    // Each page bitmap is disposed right after drawing, so only one rendered page is
+                    // held at a time.
+                    pdfPageImage.Dispose();
+                }
+                //生成文件
+                nm = sPath + "pdf.Png";
+                img.Save(nm, DI.ImageFormat.Png);
+                g.Dispose();
+                pen.Dispose();
+                img.Dispose();
 
          
 
 
-            setP(nm);
-            pdfFile.Dispose();
+                setP(nm);
+            }
+            finally
+            {
+                // Also when a page fails to render, the PDF file is let go.
+                pdfFile.Dispose();
+            }
             return true;
         }
         #endregion
@@ -511,6 +531,7 @@ namespace peltaza
 
         private void buttonC_Click(object sender, RoutedEventArgs e)
         {
+            if (sksel == null) return;
             buttC(sender, 1);
 
             // The selection corner is read before cutting, because CutSelection removes the

@@ -281,7 +281,7 @@ namespace peltaza
         /// <summary>
         /// The pen's width and height are half the slider value, so a value of 8 gives 4. In draft
         /// mode (cy) the pen stays unchanged. In Select mode the new size is also applied to every
-        /// stroke in sksel.
+        /// stroke in sksel, once there is one.
         /// </summary>
         void slider_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
@@ -290,7 +290,7 @@ namespace peltaza
             inkCanvas.DefaultDrawingAttributes.Width = e.NewValue / 2;
             inkCanvas.DefaultDrawingAttributes.Height = e.NewValue / 2;
             tN = 0;
-            if (inkCanvas.EditingMode == InkCanvasEditingMode.Select)
+            if (inkCanvas.EditingMode == InkCanvasEditingMode.Select && sksel != null)
             {
                 for (int ss = 0; ss < sksel.Count; ss++)
                 {
@@ -358,6 +358,8 @@ namespace peltaza
             {
                 g1.DrawLines(p1, pfs);
             }
+            g1.Dispose();
+            p1.Dispose();
             Img121(Img1);
           
         }
@@ -741,8 +743,8 @@ namespace peltaza
                 BitmapEncoder enc = new BmpBitmapEncoder();
                 enc.Frames.Add(BitmapFrame.Create(bitmapImage));
                 enc.Save(ms);
-                Bitmap bmp = new Bitmap(ms);
-                return new Bitmap(bmp);
+                using (Bitmap bmp = new Bitmap(ms))
+                    return new Bitmap(bmp);
             }
         }
         /// <summary>
@@ -772,12 +774,14 @@ namespace peltaza
 
                 inkCanvas.Strokes.Clear();
                 if (!File.Exists(f)) return;
-                // The whole file is read into memory and closed, so the BitmapImage reads from a
-                // MemoryStream.
-                BinaryReader sr = new BinaryReader(File.Open(f, FileMode.Open));
-                FileInfo fi = new FileInfo(f);
-                byte[] bytes = sr.ReadBytes((int)fi.Length);
-                sr.Close();
+                // The whole file is read into memory, read-only and shared with programs that have
+                // it open, and closed, so the BitmapImage reads from a MemoryStream.
+                byte[] bytes;
+                using (BinaryReader sr = new BinaryReader(File.Open(f, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                {
+                    FileInfo fi = new FileInfo(f);
+                    bytes = sr.ReadBytes((int)fi.Length);
+                }
           
           
                 bitmapImage = new BitmapImage();
@@ -801,7 +805,9 @@ namespace peltaza
                 {
                     Img01.Dispose();
                 }
+                Bitmap Img0 = Img1;
                 Img1 = BitmapImage2Bitmap(bitmapImage);
+                if (Img0 != null) Img0.Dispose();
                 Img121(Img1);
                 if (bji|xp) sliderfs.Visibility = Visibility.Visible;
                 // In edit mode (bji) three copies of the picture are kept, the editing panels are
@@ -810,8 +816,10 @@ namespace peltaza
                 if (bji)
                 {
                     pngnm = f.ToLower();
+                    if (Img00 != null) Img00.Dispose();
                     Img00 = (Bitmap)Img1.Clone();
                     Img01 = (Bitmap)Img1.Clone();
+                    if (Img02 != null) Img02.Dispose();
                     Img02 = (Bitmap)Img1.Clone();
                     GridPNG.Visibility = Visibility.Visible;
                     label1.Content = f;

@@ -29,6 +29,8 @@ namespace peltaza
         public delegate void Ev2(int id, StrokeCollection sc, SolidColorBrush c);
         public delegate void Ev22(int id, int ii, Stroke s);
         public delegate void Evgj(int i, int j);
+        [System.Runtime.InteropServices.DllImport("gdi32.dll")]
+        static extern bool DeleteObject(IntPtr hObject);
         public void setPP(int b)
         {
             // Pumps the dispatcher for 500 ms so that pending rendering and input run before the
@@ -48,10 +50,12 @@ namespace peltaza
                     System.Drawing.CopyPixelOperation.SourceCopy);
             }
             System.Windows.Media.Imaging.BitmapSource bitmapSquarCutSourc;
+            IntPtr hBitmap = IntPtr.Zero;
             try
             {
                 // If this conversion throws, the source becomes null and image1 shows no picture.
-                bitmapSquarCutSourc = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(img.GetHbitmap(),
+                hBitmap = img.GetHbitmap();
+                bitmapSquarCutSourc = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hBitmap,
                     IntPtr.Zero, Int32Rect.Empty,
                     System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
             }
@@ -59,8 +63,11 @@ namespace peltaza
             {
                 bitmapSquarCutSourc = null;
             }
+            // The source holds its own copy, so the GDI bitmap handle is released.
+            if (hBitmap != IntPtr.Zero) DeleteObject(hBitmap);
              
             bitmapImage = Bitmap2BitmapImage(img);
+            img.Dispose();
             
             image1.Source =bitmapSquarCutSourc;
             // image1 is sized to the full work area whatever b is.
@@ -87,8 +94,10 @@ namespace peltaza
         }
         public void SetBitmap(System.Drawing.Bitmap Img0,string nm) {
             buttonSvPNG.ToolTip = "重新保存，到 " + nm; 
+            if (Img1 != null) Img1.Dispose();
             Img1 = Img0;
             // The one-step backup that 撤销 and 恢复 need before the first edit.
+            if (Img02 != null) Img02.Dispose();
             Img02 = (System.Drawing.Bitmap)Img0.Clone();
             pngnm = nm;
             GridPNG.Visibility = Visibility.Visible;
