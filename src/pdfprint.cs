@@ -2,8 +2,8 @@
  * Lets files be dropped onto a list and prints them as PDFs, either all at once with the print
  * button or one at a time when an item is selected. Both paths build the same PDFPrintSettings
  * from three text boxes: textF for copies, textY for a page limit and textB for a scaling mode,
- * where "0" in textY or textB keeps the default. Exceptions thrown by Print are caught and
- * ignored.
+ * where "0" in textY or textB keeps the default. A file that does not open as a PDF, text in
+ * the boxes that is not a number, and exceptions thrown by Print are caught and ignored.
  */
 using System;
 using System.Windows;
@@ -29,6 +29,7 @@ namespace peltaza
         //拖动文件 本拖动文件
         private void listBox_Drop(object sender, DragEventArgs e)
         {
+            if (!e.Data.GetDataPresent(DataFormats.FileDrop)) return;
             string sMessageBoxText = ((Array)e.Data.GetData(DataFormats.FileDrop)).GetValue(0).ToString();
             // Every dropped path is added in drop order; duplicates are kept and nothing checks
             // that a file is a PDF.
@@ -52,18 +53,36 @@ namespace peltaza
             settings.PaperSize = paper;
             settings.PageScaling = PageScaling.Center;
             // A nonzero textB is cast by number to a PageScaling value, while "0" keeps Center;
-            // all three boxes are parsed outside any try, so non-integer text throws out of the
-            // handler before printing starts.
-            if(textB.Text!="0")
-              settings.PageScaling = (PageScaling)(short)int.Parse(textB.Text);
-            settings.PrinterSettings.Copies = (short)int.Parse(textF.Text);
-            // A nonzero textY sets MaximumPage here and ToPage in PdfFile_BeforePrintPage.
-            if (textY.Text != "0")
-                settings.PrinterSettings.MaximumPage = (short)int.Parse(textY.Text);
+            // text in any of the three boxes that is not a number prints nothing, as when an item
+            // is selected.
+            try
+            {
+                if(textB.Text!="0")
+                  settings.PageScaling = (PageScaling)(short)int.Parse(textB.Text);
+                settings.PrinterSettings.Copies = (short)int.Parse(textF.Text);
+                // A nonzero textY sets MaximumPage here and ToPage in PdfFile_BeforePrintPage.
+                if (textY.Text != "0")
+                    settings.PrinterSettings.MaximumPage = (short)int.Parse(textY.Text);
+            }
+            catch (Exception)
+            {
+                return;
+            }
             for (var i = 0; i < listB.Items.Count; i++)
             {
                 string fileName = listB.Items.GetItemAt(i).ToString();
-                using (var file = PDFFile.Open(fileName))
+                // A file that is missing or does not open as a PDF is skipped like one that fails
+                // to print.
+                PDFFile file;
+                try
+                {
+                    file = PDFFile.Open(fileName);
+                }
+                catch (Exception)
+                {
+                    continue;
+                }
+                using (file)
                 {
                     // The handler is attached for each file, and the using block disposes the file
                     // after printing.
@@ -114,9 +133,18 @@ namespace peltaza
         {
             if (listB.SelectedIndex == -1) return;
             // Selecting an item prints it at once with the current settings; here parse errors are
-            // caught together with print errors.
+            // caught together with print errors, and a file that does not open prints nothing.
             string fileName = listB.Items[listB.SelectedIndex].ToString();
-            using (var file = PDFFile.Open(fileName))
+            PDFFile file;
+            try
+            {
+                file = PDFFile.Open(fileName);
+            }
+            catch (Exception)
+            {
+                return;
+            }
+            using (file)
             {
                 try
                 {
