@@ -262,15 +262,16 @@ namespace peltaza {
 				button4.Text += "System.AppDomain.CurrentDomain.BaseDirectory\r\n";
 				button4.Text += System.AppDomain.CurrentDomain.BaseDirectory + "\r\n";
 
-				// Fetches a small text file 300 ms after start. When the text is longer than five
-				// characters and has at least three lines, the second line becomes butff's caption
-				// and the third the link it opens.
+				// Fetches a small text file 300 ms after start, on a worker thread so a slow network
+				// does not hold up the window. When the text is longer than five characters and has
+				// at least three lines, the second line becomes butff's caption and the third the
+				// link it opens.
 				System.Windows.Threading.DispatcherTimer timjf = new System.Windows.Threading.DispatcherTimer();
 				timjf.Interval = new TimeSpan(0, 0, 0, 0, 300);
 				timjf.IsEnabled = true;
-				timjf.Tick += (sender1, e) => {
+				timjf.Tick += async (sender1, e) => {
 					timjf.IsEnabled = false;
-					string httpstr = GetUrl("http://downloads.example/xyu.txt", Encoding.UTF8);
+					string httpstr = await System.Threading.Tasks.Task.Run(() => GetUrl("http://downloads.example/xyu.txt", Encoding.UTF8));
 					if (httpstr.Length > 5) {
 						string[] fzs1 = httpstr.Split('\n');
 						if (fzs1.Length > 2) {
@@ -306,13 +307,17 @@ namespace peltaza {
 				}
 				sPath = AppDomain.CurrentDomain.SetupInformation.ApplicationBase;
 				// Folder for drawing samples and component files next to the program; a sample
-				// drawing file is written there on first run.
+				// drawing file is written there on first run. Where the program's folder is
+				// read-only this is skipped and the panes start without samples.
 				string fis = sPath + "画图和元件" + @"\";
-				if (!Directory.Exists(fis)) Directory.CreateDirectory(fis);
-				if (!File.Exists(fis + @"画图示例双曲线.txt")) {
-					StreamWriter sw1 = new StreamWriter(fis + @"画图示例双曲线.txt", false);
-					sw1.Write("FF00DD00,-100,0,100,0,,FF00DD00,滑,0,100,0,-100,,FFDDDD00,滑,9,100,15,60,30,30,60,15,100,9,,FFDDDD00,滑,-9,-100,-15,-60,-30,-30,-60,-15,-100,-9");
-					sw1.Close();
+				try {
+					if (!Directory.Exists(fis)) Directory.CreateDirectory(fis);
+					if (!File.Exists(fis + @"画图示例双曲线.txt")) {
+						StreamWriter sw1 = new StreamWriter(fis + @"画图示例双曲线.txt", false);
+						sw1.Write("FF00DD00,-100,0,100,0,,FF00DD00,滑,0,100,0,-100,,FFDDDD00,滑,9,100,15,60,30,30,60,15,100,9,,FFDDDD00,滑,-9,-100,-15,-60,-30,-30,-60,-15,-100,-9");
+						sw1.Close();
+					}
+				} catch (Exception) {
 				}
 
 				// Each pane gets its id, the screen scale factor and the samples folder before any
@@ -332,7 +337,7 @@ namespace peltaza {
 				// menu, and every .dr file an item in its Menuyj menu. The header is the
 				// lower-cased name up to its first dot, and Uid holds the full path.
 				DirectoryInfo di = new DirectoryInfo(fis);
-				FileInfo[] fi = di.GetFiles();
+				FileInfo[] fi = di.Exists ? di.GetFiles() : new FileInfo[0];
 				for (int k = 1; k < 5; k++)
 					{
 						for (int j = 0; j < fi.Length; j++)
@@ -548,7 +553,7 @@ namespace peltaza {
 		/// are first exported to Word转.pdf in the program folder when both interop assemblies are
 		/// present. A PDF is then rendered to a PNG by button51png, and the resulting path is shown
 		/// in u1. If the PDF renderer is missing or the render dialog is cancelled, nothing is
-		/// loaded.
+		/// loaded; if rendering fails, its message is shown and nothing is loaded.
 		/// </summary>
 		private void u1setP(string nm) {
 			DoEvents();
@@ -570,7 +575,14 @@ namespace peltaza {
 				// A rendered PDF is one tall image, so the layout switches to a single pane first.
 				cgn.SelectedIndex = 0;
 				if (File.Exists(sPath + "O2S.Components.PDFRender4NET.dll")) {
-					if (!button51png(ref nm)) return;
+					try {
+						if (!button51png(ref nm)) return;
+					} catch (Exception err) {
+						// A wrong password or a page the file lacks ends the import with its message.
+						button5.Content = "转Png";
+						MessageBox.Show(err.Message);
+						return;
+					}
 				}
 				else {
 					MessageBox.Show("文件缺少O2S.Components.PDFRender4NET.dll，请下载。");
@@ -590,7 +602,8 @@ namespace peltaza {
 
 		/// <summary>
 		/// Runs every second. It clamps sec, fires the autosave once in the chosen minute,
-		/// refreshes the title clock, advances the lesson counter shown on both corner buttons, and
+		/// refreshes the title clock, advances the lesson counter shown on both corner buttons (on
+		/// collectTimer's ticks, not when slxk_ValueChanged calls it), and
 		/// repeats the layout pass when a window state change asked for it.
 		/// </summary>
 		private void Timer_Tick(object sender, EventArgs e) {
@@ -600,7 +613,7 @@ namespace peltaza {
 			if (DateTime.Now.Minute != (int)slxk.Value * 5) Bsave = false;
 			if (!Bsave) if (DateTime.Now > NowS) if (DateTime.Now.Minute == (int)slxk.Value * 5) { Bsave = true; tFen = "-"; sv4(); }
 			Title = DateTime.Now.ToLongTimeString() + "，" + tFen;
-			if (sec > -1) { sec++; btl.Content = sec.ToString(); bbrb.Content = sec.ToString(); }
+			if (sec > -1 & sender == collectTimer) { sec++; btl.Content = sec.ToString(); bbrb.Content = sec.ToString(); }
 			if (tmst == 1) { tmst = 0; Window_SizeChanged(null, null); }
 		}
 
@@ -766,7 +779,8 @@ namespace peltaza {
 
 		/// <summary>
 		/// Rounds the slider to a whole step for the title text, so 9 gives 45分, and ticks the
-		/// clock at once so the title updates without waiting a second.
+		/// clock at once so the title updates without waiting a second; the lesson counter only
+		/// counts on collectTimer's own ticks.
 		/// </summary>
 		private void slxk_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e) {
 			tFen = (((int)(slxk.Value + 0.5)) * 5).ToString() + "分";
@@ -861,8 +875,9 @@ namespace peltaza {
 		/// asking for a password when opening fails, and lets AboutBoxPNG choose the scale, page
 		/// list, recolour colour, tolerance and layout. It then stacks the rendered pages with
 		/// BitmapAdd, optionally trims the background tail and recolours, saves the image next to
-		/// the program and rewrites nm to that path. The help file 说明书.pdf skips the dialog and is
-		/// rendered at scale 50 to readme.Png.
+		/// the program and rewrites nm to that path. The help file 说明书.pdf in the program's folder
+		/// skips the dialog and is rendered at scale 50 to readme.Png. A wrong password, or a page
+		/// list naming a page the file lacks, throws.
 		/// </summary>
 		private bool button51png(ref string nm)
 		{
@@ -894,8 +909,8 @@ namespace peltaza {
 			w.Top = (int)(SystemParameters.WorkArea.Height / 2 - w.Height / 2);
 			w.fn = "Pdf.Png";
 			w.setpg("1-" + pdfFile.PageCount);
-			w.spg = nm == "说明书.pdf" ? "" : "";
-			if (nm == "说明书.pdf") {
+			w.spg = nm == sPath + "说明书.pdf" ? "" : "";
+			if (nm == sPath + "说明书.pdf") {
 				scl = "50";
 				Bfs = false;
 				w.fn = "readme.Png";
@@ -904,6 +919,7 @@ namespace peltaza {
 				w.ShowDialog();
 				if (w.DialogResult == System.Windows.Forms.DialogResult.Cancel)
 				{
+					pdfFile.Dispose();
 					button5.Content = "转Png";
 					DoEvents();
 					return false;
@@ -929,10 +945,10 @@ namespace peltaza {
 				}
 			}
 			// Page numbers go into fc starting at index 1, and i counts them; an empty list means
-			// every page in order.
+			// every page in order. fc holds every page once and grows for a longer list.
 			Int32 i = 0;
 			string[] zfc = new string[99];
-			int[] fc = new int[99];
+			int[] fc = new int[pdfFile.PageCount + 1];
 			// Full-width dashes and commas, underscores and spaces are folded into - and , so
 			// 1-3，5 and 1_3 5 parse alike. Both yield pages 1, 2, 3 and 5, with i = 4.
 			spg = spg.Replace("_", "-");
@@ -949,6 +965,7 @@ namespace peltaza {
 					if (arr[j].Length > 0) {
 						if (arr[j].IndexOf("-") < 1) {
 							i++;
+							if (i == fc.Length) Array.Resize(ref fc, i * 2);
 							fc[i] = int.Parse(arr[j]);
 						}
 						else {
@@ -957,6 +974,7 @@ namespace peltaza {
 							int js = int.Parse(arr1[0]);
 							for (int k = 0; k <= int.Parse(arr1[1]) - js; k++) {
 								i++;
+								if (i == fc.Length) Array.Resize(ref fc, i * 2);
 								fc[i] = js + k;
 							}
 						}
@@ -984,6 +1002,7 @@ namespace peltaza {
 							Img = BitmapAdd(Img, Img0, Img0.Width + jgxs, Img.Height - Img0.Height);
 						}
 						else Img = BitmapAdd(Img, Img0, 0, Img.Height);
+						Img0.Dispose();
 					}
 					else if (Bll21) {
 						Img = BitmapAdd(Img, Img0, 0, Bfs ? (int)button52_Click(Img) + 1 : Img.Height);
@@ -1017,6 +1036,7 @@ namespace peltaza {
 			}
 			System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(Img2);
 			g.DrawImage(Img, 0, 0, Img.Width, Img.Height);
+			g.Dispose();
 			Img.Dispose();
 			Img = Img2;
 			// u1 keeps the untouched image in Img00 and, after saving, the final image in Img01.
@@ -1111,6 +1131,8 @@ namespace peltaza {
 			g.DrawImage(im2, x, y, im2.Width, im2.Height);
 			System.Drawing.Pen p = new System.Drawing.Pen(System.Drawing.Brushes.Gray, 2);
 			if(x > im2.Width) g.DrawLine(p, (float)((x + im2.Width - 1) / 2), (float)(y + im2.Height * 0.1), (float)((x + im2.Width + 1) / 2), (float)(y + im2.Height * 0.9));
+			p.Dispose();
+			g.Dispose();
 			im1.Dispose();
 
 			return bmp;
@@ -1285,16 +1307,17 @@ namespace peltaza {
 		}
 
 		/// <summary>
-		/// Shows the manual. Without the renderer assembly the shell opens it; otherwise it is
-		/// rendered to readme.Png and loaded into u1.
+		/// Shows the manual 说明书.pdf from the program's folder, whatever the working folder.
+		/// Without the renderer assembly the shell opens it; otherwise it is rendered to readme.Png
+		/// and loaded into u1.
 		/// </summary>
 		private void btHelp_Click(object sender, RoutedEventArgs e) {
 			if (!File.Exists(sPath + "说明书.pdf")) {
 				MessageBox.Show("文件缺少帮助文件:说明书.pdf，请从http://downloads.example/xiazai/baiban2.zip下载完整版。");
 			}
 			else {
-				if (!File.Exists(sPath + "O2S.Components.PDFRender4NET.dll")) { System.Diagnostics.Process.Start("说明书.pdf"); return; }
-				string nm = "说明书.pdf";
+				if (!File.Exists(sPath + "O2S.Components.PDFRender4NET.dll")) { System.Diagnostics.Process.Start(sPath + "说明书.pdf"); return; }
+				string nm = sPath + "说明书.pdf";
 				button51png(ref nm);
 				u1.setP(sPath + "说明书.pdf");
 				Window_SizeChanged(null, null);
