@@ -563,9 +563,14 @@ namespace peltaza {
 					if (File.Exists(sPath + "Microsoft.Office.Interop.Word.dll")) {
 						button5.Content = "word转pdf...";
 						DoEvents();
-						WordToPdf(nm, sPath + "Word转.pdf");
+						bool zh = WordToPdf(nm, sPath + "Word转.pdf");
 						button5.Content = "转Png";
 						DoEvents();
+						// A failed conversion ends the import, so no earlier Word转.pdf is shown.
+						if (!zh) {
+							MessageBox.Show("Word文件转换失败。");
+							return;
+						}
 						nm = sPath + "Word转.pdf";
 						kzm1 = ".pdf";
 					}
@@ -1040,6 +1045,7 @@ namespace peltaza {
 			Img.Dispose();
 			Img = Img2;
 			// u1 keeps the untouched image in Img00 and, after saving, the final image in Img01.
+			if (u1.Img00 != null) u1.Img00.Dispose();
 			u1.Img00 = (System.Drawing.Bitmap)Img.Clone();
 			if (Bfs) {
 				button5.Content = "保存原色文件";
@@ -1096,6 +1102,7 @@ namespace peltaza {
 			// nm now points to the saved PNG, which the caller loads into u1.
 			nm = sPath + w.fn;
 			Img.Save(sPath + w.fn, System.Drawing.Imaging.ImageFormat.Png);
+			if (u1.Img01 != null) u1.Img01.Dispose();
 			u1.Img01 = (System.Drawing.Bitmap)Img.Clone();
 			button5.Content = "工具：转Png";
 			DoEvents();
@@ -1194,8 +1201,9 @@ namespace peltaza {
 		/// <summary>
 		/// Exports a document to PDF through Word automation. It starts Word, opens the source,
 		/// calls ExportAsFixedFormat for the whole document with print optimisation, bookmarks and
-		/// ISO 19005-1 output, then closes the document and quits Word. It returns true when no
-		/// exception occurs, even if Open returned null, and false on any exception.
+		/// ISO 19005-1 output, then closes the document and quits Word, in finally when a step
+		/// threw. It returns true when no exception occurs, even if Open returned null, and false
+		/// on any exception.
 		/// </summary>
 		public bool WordToPdf(object sourcePath, string targetPath) {
 			bool result = false;
@@ -1253,6 +1261,11 @@ namespace peltaza {
 				result = false;
 			}
 			finally {
+				// After a throw the document is still open and Word still runs: close and quit here.
+				if (wordDocument != null)
+					try { ((Microsoft.Office.Interop.Word._Document)wordDocument).Close(ref missing, ref missing, ref missing); } catch { }
+				if (wordApplication != null)
+					try { ((Microsoft.Office.Interop.Word._Application)wordApplication).Quit(ref missing, ref missing, ref missing); } catch { }
 			}
 			return result;
 		}
