@@ -34,7 +34,8 @@ namespace peltaza
 		private System.Windows.Forms.TrackBar trackShu;
 		private System.Windows.Forms.Label label1;
 		/// <summary>
-		/// Column that receives the 55×55 thumbnails, stacked upward from its bottom edge.
+		/// Column that receives the 55×55 thumbnails, stacked downward from its top edge; it
+		/// scrolls once they pass its height.
 		/// </summary>
 		private System.Windows.Forms.Panel pim;
 		private System.Windows.Forms.Button butys;
@@ -66,7 +67,8 @@ namespace peltaza
 		public int captri = 0; //count
 		/// <summary>
 		/// Thumbnails indexed by captri; a snapshot never fills slot 0, which is why
-		/// trackShu_MouseUp checks for null.
+		/// trackShu_MouseUp checks for null. btnShnapShot_Click doubles the array when captri
+		/// reaches its end.
 		/// </summary>
 		System.Windows.Forms.PictureBox[] pBox = new System.Windows.Forms.PictureBox[99];
         public FormCap()
@@ -183,6 +185,7 @@ namespace peltaza
 			// 
 			// pim
 			// 
+			this.pim.AutoScroll = true;
 			this.pim.Location = new System.Drawing.Point(419, 7);
 			this.pim.Name = "pim";
 			this.pim.Size = new System.Drawing.Size(55, 390);
@@ -316,7 +319,7 @@ namespace peltaza
 		private void btnShow_Click(object sender, System.EventArgs e)
 		{
 			// Restarting the count means the next photo writes zp1.bmp again and replaces the
-			// pBox[1] entry; thumbnails already in pim stay where they are.
+			// pBox[1] entry; thumbnails already in pim stay, each under the new one of its number.
 			captri = 0;
 
 			//初始化摄像头
@@ -344,6 +347,8 @@ namespace peltaza
 			// The count goes up first so that savep writes the new number and the new thumbnail
 			// gets the matching slot.
 			captri++;
+			if (captri == pBox.Length)
+				Array.Resize(ref pBox, captri * 2);
 			// savep has to run before the thumbnail is built, because the thumbnail copies
 			// pictureBox1.Image; if savep returns early, the thumbnail shows the previous photo.
 			savep();
@@ -351,11 +356,14 @@ namespace peltaza
 			pBox[captri].Tag = captri;
 			pBox[captri].SizeMode= System.Windows.Forms.PictureBoxSizeMode.StretchImage;
 			pBox[captri].Image = pictureBox1.Image;
-			// Each thumbnail sits 60 px above the one before: with pim 390 px high, photo 1 is at
-			// y 330 and photo 2 at 270.
-			pBox[captri].Location = new System.Drawing.Point(2, pim.Height - captri * 60);
+			// Each thumbnail sits 60 px below the one before, counted from the top of pim's
+			// scrolled content: photo 1 is at y 0 and photo 7 at 360, past pim's 390 px.
+			pBox[captri].Location = new System.Drawing.Point(0, pim.AutoScrollPosition.Y + (captri - 1) * 60);
 			pBox[captri].Size = new System.Drawing.Size(55, 55);
 			pim.Controls.Add(pBox[captri]);
+			// After 打开展台 restarts the count, the new thumbnail covers the old one of its number.
+			pBox[captri].BringToFront();
+			pim.ScrollControlIntoView(pBox[captri]);
 			pBox[captri].Click += new System.EventHandler(PictureBox_Click); //委托
 		}
 
@@ -371,18 +379,16 @@ namespace peltaza
 				return;
 			else
             {
-				// Only a nonzero rotation goes through GetRotateImage, which is also where
-				// contrast and brightness are applied; at 0° the image is stored exactly as
-				// returned.
-				if (v > 0)
-				{
-					cp = (Bitmap)GetRotateImage(cp, v * 90);
-				}
+				// Every rotation, 0° included, goes through GetRotateImage, which is also where
+				// contrast and brightness are applied; the capture, a copy of its own, is then
+				// released.
+				using (Image cp0 = cp)
+					cp = (Bitmap)GetRotateImage(cp0, v * 90);
 				// The preview gets the processed image, which is then written to zp<captri>.bmp in
 				// the working directory, replacing any earlier file with that number.
 				pictureBox1.Image = cp;
 				//保存
-				cp.Save("zp" + captri + ".bmp");
+				cp.Save("zp" + captri + ".bmp", ImageFormat.Bmp);
 
 			}
 		}

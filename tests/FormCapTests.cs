@@ -30,6 +30,11 @@ public class FormCapTests
 		using (Image p = Image.FromFile(file)) return p.Size;
 	}
 
+	static Color SavedCorner(string file)
+	{
+		using (Bitmap p = new Bitmap(file)) return p.GetPixel(p.Width - 1, p.Height - 1);
+	}
+
 	[Fact]
 	public void PhotoIsTurnedThenToneAdjusted_AndTheFiltersClamp()
 	{
@@ -84,6 +89,22 @@ public class FormCapTests
 				Call(form, "trackShu_MouseUp", null, null);
 				Assert.Equal(show.Size, SavedSize("zp1.bmp"));
 				Assert.Same(Field<PictureBox>(form, "pictureBox1").Image, Field<PictureBox[]>(form, "pBox")[1].Image);
+				// Contrast 15 and brightness 10 still apply at 0°: the frame's background (40, 60, 90) becomes (0, 0, 52).
+				Assert.Equal(Color.FromArgb(0, 0, 52).ToArgb(), SavedCorner("zp1.bmp").ToArgb());
+
+				// The seventh and the 99th thumbnail lie in the column, which scrolls to them.
+				Panel pim = Field<Panel>(form, "pim");
+				form.captri = 6;
+				Call(form, "btnShnapShot_Click", null, null);
+				Assert.True(pim.DisplayRectangle.Contains(Field<PictureBox[]>(form, "pBox")[7].Bounds));
+				form.captri = 98;
+				Call(form, "btnShnapShot_Click", null, null);
+				Assert.True(pim.DisplayRectangle.Contains(Field<PictureBox[]>(form, "pBox")[99].Bounds));
+
+				// After 打开展台 restarts the count, the new first thumbnail lies on top of the old one.
+				form.captri = 0;
+				Call(form, "btnShnapShot_Click", null, null);
+				Assert.Equal(0, pim.Controls.GetChildIndex(Field<PictureBox[]>(form, "pBox")[1]));
 			}
 		}
 		finally
