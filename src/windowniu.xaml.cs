@@ -174,9 +174,14 @@ namespace peltaza
             {
 
                 // If the clipboard holds no image, bmp1 keeps its previous value. If there never
-                // was one, Convert24to32 throws and the catch leaves the view as it was.
+                // was one, Convert24to32 throws and the catch leaves the view as it was. The
+                // bitmap it converts and the previous bmp1 are released.
+                System.Drawing.Bitmap bmp0 = bmp1;
                 if (System.Windows.Clipboard.ContainsImage()) bmp1 = ToBitmap(System.Windows.Clipboard.GetImage());
-                bmp1 = Convert24to32(bmp1);
+                System.Drawing.Bitmap bmp24 = bmp1;
+                bmp1 = Convert24to32(bmp24);
+                bmp24.Dispose();
+                if (bmp0 != null) bmp0.Dispose();
                 string[] c1 = System.Windows.Clipboard.GetDataObject().GetFormats();
                 string c2 = c1.ToString() + "1";
                 image1.Source = ToBitmapSource(bmp1);
@@ -209,6 +214,8 @@ namespace peltaza
             int width2, hight2;
             int x5, y5;
             Point[] po = new Point[5];
+            // Nothing has been pasted yet, so there is nothing to convert.
+            if (bmp1 == null) return;
             buttC1(sender);
             int width = bmp1.Width;
             int hight = bmp1.Height;
@@ -223,15 +230,26 @@ namespace peltaza
 
             // width2 is the output row count, the longer of the left and right edge heights.
             // hight2 is the column count, the longer of the top and bottom edge widths. A result
-            // that is not positive makes the Bitmap constructor throw.
+            // that is not positive, with the handles crossed, converts nothing and leaves the
+            // right view as it was.
             width2 = (int)Math.Max(im[1].Margin.Top - im[0].Margin.Top, im[2].Margin.Top - im[3].Margin.Top);
             hight2 = (int)Math.Max(im[3].Margin.Left - im[0].Margin.Left, im[2].Margin.Left - im[1].Margin.Left);
+            if (width2 <= 0 || hight2 <= 0)
+            {
+                buttC2(sender);
+                return;
+            }
 
+            // The previous result is released once the new one exists: the right view and the
+            // clipboard hold copies.
+            System.Drawing.Bitmap bmp3 = bmp2;
             bmp2 = new System.Drawing.Bitmap(hight2, width2);
+            if (bmp3 != null) bmp3.Dispose();
             Graphics g = Graphics.FromImage(bmp2);
             // Fills bmp2 with the whole source scaled to fit, so output pixels whose sample falls
             // outside bmp1 keep that background.
             g.DrawImage(bmp1, 0, 0, hight2, width2);
+            g.Dispose();
 
             for (int ii = 0; ii < width2; ii++)
             {
@@ -254,26 +272,27 @@ namespace peltaza
             image2.Width = image2.Source.Width;
             buttC2(sender);
         }
-        object buttC0;
         /// <summary>
-        /// Saves the caption in the shared buttC0, shows "...", and pumps messages for 200 ms so
+        /// Saves the caption in the button's own Tag, shows "...", and pumps messages for 200 ms so
         /// the new caption is drawn before the handler's work blocks the UI thread. buttC2 must
-        /// follow to restore the caption.
+        /// follow to restore the caption. A second click that arrives during the pump finds "..."
+        /// and keeps the saved caption.
         /// </summary>
         void buttC1(object sender)
         {
-            buttC0 = ((Button)sender).Content;
+            if (!"...".Equals(((Button)sender).Content)) ((Button)sender).Tag = ((Button)sender).Content;
             ((Button)sender).Content = "...";
             sleepms(200);
         }
         void buttC2(object sender)
         {
-            ((Button)sender).Content = buttC0;
+            ((Button)sender).Content = ((Button)sender).Tag;
         }
         private void butfz_Click(object sender, RoutedEventArgs e)
         {
+            // bmp2 is set only by butzh_Click, so before a conversion there is nothing to copy.
+            if (bmp2 == null) return;
             buttC1(sender);
-            // bmp2 is set only by butzh_Click, so a conversion has to run before a copy.
             System.Windows.Clipboard.SetImage(ToBitmapSource(bmp2));
             buttC2(sender);
         }
