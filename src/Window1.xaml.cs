@@ -60,8 +60,8 @@ using System.Windows.Xps.Packaging;
         System.Windows.Point p = new System.Windows.Point();
         public MainWindow Wdr2;
         /// <summary>
-        /// True once PlayPpt has attached to a show. Window_PreviewKeyDown turns keys into slide
-        /// steps only while it is set.
+        /// True once PlayPpt has attached to a show, false again when a slide call fails.
+        /// Window_PreviewKeyDown turns keys into slide steps only while it is set.
         /// </summary>
         bool pptma = false;//ppt状态
         /// <summary>
@@ -70,7 +70,8 @@ using System.Windows.Xps.Packaging;
         bool xie = false;
         bool resz = false;
         /// <summary>
-        /// Set true by button1_Click just after it calls Close.
+        /// Set true by button1_Click just before it calls Close; false again if the exit is
+        /// cancelled.
         /// </summary>
         public bool gb = false;
         public Window1()
@@ -255,8 +256,9 @@ using System.Windows.Xps.Packaging;
             }
             else
             {
-                Close();
+                // gb is set first, and Window_Closing clears it again if the exit is cancelled.
                 gb = true;
+                Close();
             }
 
         }
@@ -271,6 +273,7 @@ using System.Windows.Xps.Packaging;
                     MessageBoxOptions.DefaultDesktopOnly) == MessageBoxResult.Cancel)
             {
                 e.Cancel = true;//取消窗口关闭
+                gb = false;
             }
         }
 
@@ -351,6 +354,7 @@ using System.Windows.Xps.Packaging;
             }
             catch (Exception)
             {
+                pptma = false;
                 OSlideShowView = null;
                 pptd.Content = "ppt X";
                 u1.ppt = false; 
@@ -365,12 +369,12 @@ using System.Windows.Xps.Packaging;
         {
             try
             {
-               // These u1 flags are set before the lookup and are not reset by the catch.
+               // These u1 flags are set before the lookup; the catch resets u1.ppt.
                u1.ppt = true; 
                 u1.pptma(true);
                 // Marshal.GetActiveObject returns the PowerPoint instance that is already running.
                 // It throws if there is none, and reading SlideShowWindow throws if no show is
-                // playing. Both cases end in the empty catch.
+                // playing. Both cases end in the catch.
                 myAppication = (Microsoft.Office.Interop.PowerPoint.Application)Marshal.GetActiveObject("PowerPoint.Application");
                 OSlideShowView = myAppication.ActivePresentation.SlideShowWindow.View;
 
@@ -381,6 +385,7 @@ using System.Windows.Xps.Packaging;
             }
             catch (Exception)
             {
+                u1.ppt = false;
             }
         }
 
@@ -415,10 +420,22 @@ using System.Windows.Xps.Packaging;
             Key key = e.Key;
             if (pptma)
             {
-                // The non-short-circuit | gives the same result as || here.
-                if (key == Key.PageUp | key == Key.Up) OSlideShowView.Previous();
-                if (key == Key.PageDown | key == Key.Down) OSlideShowView.Next();
-                if (Left == 0) setpp();
+                // A slide call that fails, as when the show has ended, detaches the show as
+                // pptd_Click does.
+                try
+                {
+                    // The non-short-circuit | gives the same result as || here.
+                    if (key == Key.PageUp | key == Key.Up) OSlideShowView.Previous();
+                    if (key == Key.PageDown | key == Key.Down) OSlideShowView.Next();
+                    if (Left == 0) setpp();
+                }
+                catch (Exception)
+                {
+                    pptma = false;
+                    OSlideShowView = null;
+                    pptd.Content = "ppt X";
+                    u1.ppt = false;
+                }
             }
             // Every key is marked handled, with or without a show, so no key reaches the controls
             // in this window.
@@ -477,6 +494,8 @@ using System.Windows.Xps.Packaging;
         private void buts_MouseUp(object sender, MouseButtonEventArgs e)
         {
             MouseC(sender, e);
+            // A release without a recorded press point, such as the middle button's, moves nothing.
+            if (p.X == 0) return;
             double X = e.GetPosition(null).X;
             double Y = e.GetPosition(null).Y;
             // On release, the top-left corner follows the cursor and the size changes the other
