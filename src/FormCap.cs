@@ -486,9 +486,9 @@ namespace peltaza
 			for (int i = 0; i < SourceBytes.Length; i = i + 4)
             {
 				//改变对比度
-				SourceBytes[i] = (byte)v255(((SourceBytes[i] - 128) * (dbdu - 5) / 5 + 128) + (ldu - 10) * 20);
-				SourceBytes[i + 1] = (byte)v255(((SourceBytes[i + 1] - 128) * (dbdu - 5) / 5 + 128) + (ldu - 10) * 20);
-				SourceBytes[i + 2] = (byte)v255(((SourceBytes[i + 2] - 128) * (dbdu - 5) / 5 + 128) + (ldu - 10) * 20);
+				SourceBytes[i] = v255(((SourceBytes[i] - 128) * (dbdu - 5) / 5 + 128) + (ldu - 10) * 20);
+				SourceBytes[i + 1] = v255(((SourceBytes[i + 1] - 128) * (dbdu - 5) / 5 + 128) + (ldu - 10) * 20);
+				SourceBytes[i + 2] = v255(((SourceBytes[i + 2] - 128) * (dbdu - 5) / 5 + 128) + (ldu - 10) * 20);
 			}
 			// Copy the RGB values back to the bitmap
 			System.Runtime.InteropServices.Marshal.Copy(SourceBytes, 0, ptr, SourceValue);

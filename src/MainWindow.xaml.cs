@@ -995,7 +995,7 @@ namespace peltaza {
 					Img = (System.Drawing.Bitmap)Img0.Clone();
 					// In the Bll21 layout the first page is followed below by a copy shifted left
 					// by a third of its width, so that copy's left third falls outside the canvas.
-					if (Bll21) Img = BitmapAdd(Img, Img0, -Img0.Width / 3, Bfs ? (int)button52_Click(Img) + 1 : Img.Height);
+					if (Bll21) Img = BitmapAdd(Img, Img0, -Img0.Width / 3, Bfs ? button52_Click(Img) + 1 : Img.Height);
 					Img0.Dispose();
 				}
 				else {
@@ -1010,15 +1010,15 @@ namespace peltaza {
 						Img0.Dispose();
 					}
 					else if (Bll21) {
-						Img = BitmapAdd(Img, Img0, 0, Bfs ? (int)button52_Click(Img) + 1 : Img.Height);
-						Img = BitmapAdd(Img, Img0, -Img0.Width / 3, Bfs ? (int)button52_Click(Img) + 1 : Img.Height);
+						Img = BitmapAdd(Img, Img0, 0, Bfs ? button52_Click(Img) + 1 : Img.Height);
+						Img = BitmapAdd(Img, Img0, -Img0.Width / 3, Bfs ? button52_Click(Img) + 1 : Img.Height);
 						Img0.Dispose();
 					}
 					else {
 						// Default layout: each page goes under the previous one. When recolouring,
 						// it goes directly under the last row that differs from the background, so
 						// blank page margins collapse.
-						Img = BitmapAdd(Img, Img0, 0, Bfs ? (int)button52_Click(Img) + 1 : Img.Height);
+						Img = BitmapAdd(Img, Img0, 0, Bfs ? button52_Click(Img) + 1 : Img.Height);
 						Img0.Dispose();
 					}
 				}
@@ -1037,7 +1037,7 @@ namespace peltaza {
 			}
 			else
 			{
-				Img2 = new System.Drawing.Bitmap(Img.Width, Bfs ? (int)button52_Click(Img) + 1 : Img.Height);
+				Img2 = new System.Drawing.Bitmap(Img.Width, Bfs ? button52_Click(Img) + 1 : Img.Height);
 			}
 			System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(Img2);
 			g.DrawImage(Img, 0, 0, Img.Width, Img.Height);
@@ -1137,7 +1137,7 @@ namespace peltaza {
 			g.DrawImage(im1, 0, 0, im1.Width, im1.Height);
 			g.DrawImage(im2, x, y, im2.Width, im2.Height);
 			System.Drawing.Pen p = new System.Drawing.Pen(System.Drawing.Brushes.Gray, 2);
-			if(x > im2.Width) g.DrawLine(p, (float)((x + im2.Width - 1) / 2), (float)(y + im2.Height * 0.1), (float)((x + im2.Width + 1) / 2), (float)(y + im2.Height * 0.9));
+			if(x > im2.Width) g.DrawLine(p, (x + im2.Width - 1) / 2, (float)(y + im2.Height * 0.1), (x + im2.Width + 1) / 2, (float)(y + im2.Height * 0.9));
 			p.Dispose();
 			g.Dispose();
 			im1.Dispose();

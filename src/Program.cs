@@ -159,8 +159,8 @@ namespace peltaza
             }
             this.bitmapImage = this.Bitmap2BitmapImage(this.Img1);
             this.image1.Source = this.bitmapImage;
-            this.image1.Height = (double)this.Img1.Height / this.iif(this.gq, this.DPIs, 1.0);
-            this.image1.Width = (double)this.Img1.Width / this.iif(this.gq, this.DPIs, 1.0);
+            this.image1.Height = this.Img1.Height / this.iif(this.gq, this.DPIs, 1.0);
+            this.image1.Width = this.Img1.Width / this.iif(this.gq, this.DPIs, 1.0);
         }
         private void radioYD_Click(object sender, System.Windows.RoutedEventArgs e)
         {
@@ -237,7 +237,7 @@ namespace peltaza
             }
             try
             {
-                this.clor = System.Drawing.Color.FromArgb((((System.Convert.ToByte(y.Substring(0, 2), 16) * 256 + (int)System.Convert.ToByte(y.Substring(2, 2), 16)) * 256 + (int)System.Convert.ToByte(y.Substring(4, 2), 16)) * 256 + (int)System.Convert.ToByte(y.Substring(6, 2), 16)));
+                this.clor = System.Drawing.Color.FromArgb((((System.Convert.ToByte(y.Substring(0, 2), 16) * 256 + System.Convert.ToByte(y.Substring(2, 2), 16)) * 256 + System.Convert.ToByte(y.Substring(4, 2), 16)) * 256 + System.Convert.ToByte(y.Substring(6, 2), 16)));
             }
             catch (System.Exception)
             {
@@ -565,7 +565,7 @@ namespace peltaza
                 {
                     // pp is a StylusPoint struct, so each Add stores a copy and reusing the field
                     // is harmless.
-                    this.pp.X = (double)(wed0 + int.Parse(array2[num]));
+                    this.pp.X = wed0 + int.Parse(array2[num]);
                     this.pp.Y = ht1 - int.Parse(array2[num + 1]);
                     stylusPointCollection.Add(this.pp);
                     num += 2;
@@ -606,8 +606,8 @@ namespace peltaza
             {
                 System.Windows.Input.StylusPointCollection stylusPointCollection = new System.Windows.Input.StylusPointCollection();
                 stylusPointCollection.Add(pps[1]);
-                item.X = pps[1].X - (double)num2 * System.Math.Cos(angle + 0.3 - 0.6 * (double)i);
-                item.Y = pps[1].Y - (double)num2 * System.Math.Sin(angle + 0.3 - 0.6 * (double)i);
+                item.X = pps[1].X - num2 * System.Math.Cos(angle + 0.3 - 0.6 * i);
+                item.Y = pps[1].Y - num2 * System.Math.Sin(angle + 0.3 - 0.6 * i);
                 stylusPointCollection.Add(item);
                 stroke = new System.Windows.Ink.Stroke(stylusPointCollection, drawingAttributes);
                 skd.Add(stroke);
@@ -634,21 +634,21 @@ namespace peltaza
             int num = (int)System.Math.Pow((System.Math.Pow(stylusPointCollection[0].X - stylusPointCollection[1].X, 2.0) + System.Math.Pow(stylusPointCollection[0].Y - stylusPointCollection[1].Y, 2.0)) * 8.0, 0.25);
             for (int i = 0; i < 2; i++)
             {
-                double num2 = -(double)num * System.Math.Cos(angle + 0.4 - 0.8 * (double)i) / 9.0;
-                double num3 = -(double)num * System.Math.Sin(angle + 0.4 - 0.8 * (double)i) / 9.0;
+                double num2 = -(double)num * System.Math.Cos(angle + 0.4 - 0.8 * i) / 9.0;
+                double num3 = -(double)num * System.Math.Sin(angle + 0.4 - 0.8 * i) / 9.0;
                 for (int j = 0; j < 9; j++)
                 {
                     System.Windows.Input.StylusPointCollection stylusPointCollection2 = new System.Windows.Input.StylusPointCollection();
                     drawingAttributes = this.inkCanvas.DefaultDrawingAttributes.Clone();
-                    drawingAttributes.Width = this.inkCanvas.DefaultDrawingAttributes.Width * (double)(10 - j) / 10.0;
+                    drawingAttributes.Width = this.inkCanvas.DefaultDrawingAttributes.Width * (10 - j) / 10.0;
                     // The height copies the width of the stroke made just before, which for the
                     // first segment is the shaft.
                     drawingAttributes.Height = stroke.DrawingAttributes.Width;
-                    item.X = stylusPointCollection[1].X + num2 * (double)j;
-                    item.Y = stylusPointCollection[1].Y + num3 * (double)j;
+                    item.X = stylusPointCollection[1].X + num2 * j;
+                    item.Y = stylusPointCollection[1].Y + num3 * j;
                     stylusPointCollection2.Add(item);
-                    item.X = stylusPointCollection[1].X + num2 * (double)(j + 1);
-                    item.Y = stylusPointCollection[1].Y + num3 * (double)(j + 1);
+                    item.X = stylusPointCollection[1].X + num2 * (j + 1);
+                    item.Y = stylusPointCollection[1].Y + num3 * (j + 1);
                     stylusPointCollection2.Add(item);
                     stroke = new System.Windows.Ink.Stroke(stylusPointCollection2, drawingAttributes);
                     stroke.DrawingAttributes.IgnorePressure = true;
@@ -672,15 +672,15 @@ namespace peltaza
             double angle = this.GetAngle(pps[0], pps[1]);
             double num2 = (int)System.Math.Pow(System.Math.Pow(pps[0].X - pps[1].X, 2.0) + System.Math.Pow(pps[0].Y - pps[1].Y, 2.0), 0.5);
             int num3 = (int)System.Math.Pow(num2, 0.5);
-            num2 /= (double)(2 * num3 + 1);
+            num2 /= 2 * num3 + 1;
             for (int i = 0; i < num3 + 1; i++)
             {
                 System.Windows.Input.StylusPointCollection stylusPointCollection = new System.Windows.Input.StylusPointCollection();
-                item.X = pps[1].X - (double)(2 * i) * num2 * System.Math.Cos(angle);
-                item.Y = pps[1].Y - (double)(2 * i) * num2 * System.Math.Sin(angle);
+                item.X = pps[1].X - 2 * i * num2 * System.Math.Cos(angle);
+                item.Y = pps[1].Y - 2 * i * num2 * System.Math.Sin(angle);
                 stylusPointCollection.Add(item);
-                item.X = pps[1].X - (double)(2 * i + 1) * num2 * System.Math.Cos(angle);
-                item.Y = pps[1].Y - (double)(2 * i + 1) * num2 * System.Math.Sin(angle);
+                item.X = pps[1].X - (2 * i + 1) * num2 * System.Math.Cos(angle);
+                item.Y = pps[1].Y - (2 * i + 1) * num2 * System.Math.Sin(angle);
                 stylusPointCollection.Add(item);
                 stroke = new System.Windows.Ink.Stroke(stylusPointCollection, drawingAttributes);
                 stroke.DrawingAttributes.IgnorePressure = true;
@@ -710,11 +710,11 @@ namespace peltaza
                 drawingAttributes.Height = drawingAttributes.Width;
                 drawingAttributes.Color = this.inkCanvas.DefaultDrawingAttributes.Color;
                 stylusPointCollection = new System.Windows.Input.StylusPointCollection();
-                item.X = stylusPoints[0].X * (double)(num3 - 2L * num4) / (double)num3 + stylusPoints[1].X * (double)(2L * num4) / (double)num3;
-                item.Y = stylusPoints[0].Y * (double)(num3 - 2L * num4) / (double)num3 + stylusPoints[1].Y * (double)(2L * num4) / (double)num3;
+                item.X = stylusPoints[0].X * (num3 - 2L * num4) / num3 + stylusPoints[1].X * (2L * num4) / num3;
+                item.Y = stylusPoints[0].Y * (num3 - 2L * num4) / num3 + stylusPoints[1].Y * (2L * num4) / num3;
                 stylusPointCollection.Add(item);
-                item.X = stylusPoints[0].X * (double)(num3 - 2L * num4 - 1L) / (double)num3 + stylusPoints[1].X * (double)(2L * num4 + 1L) / (double)num3;
-                item.Y = stylusPoints[0].Y * (double)(num3 - 2L * num4 - 1L) / (double)num3 + stylusPoints[1].Y * (double)(2L * num4 + 1L) / (double)num3;
+                item.X = stylusPoints[0].X * (num3 - 2L * num4 - 1L) / num3 + stylusPoints[1].X * (2L * num4 + 1L) / num3;
+                item.Y = stylusPoints[0].Y * (num3 - 2L * num4 - 1L) / num3 + stylusPoints[1].Y * (2L * num4 + 1L) / num3;
                 stylusPointCollection.Add(item);
                 st = new System.Windows.Ink.Stroke(stylusPointCollection, drawingAttributes);
                 st.DrawingAttributes.IgnorePressure = true;
@@ -814,7 +814,7 @@ namespace peltaza
             System.Windows.Media.Imaging.RenderTargetBitmap renderTargetBitmap = new System.Windows.Media.Imaging.RenderTargetBitmap((int)this.inkCanvas.ActualWidth, (int)this.inkCanvas.ActualHeight, 96.0, 96.0, System.Windows.Media.PixelFormats.Default);
             renderTargetBitmap.Render(this.inkCanvas);
             System.Windows.Rect rect = new System.Windows.Rect(0.0, 0.0,
-        (double)renderTargetBitmap.PixelWidth, (double)renderTargetBitmap.PixelHeight);
+        renderTargetBitmap.PixelWidth, renderTargetBitmap.PixelHeight);
             System.Windows.Media.DrawingVisual drawingVisual = new System.Windows.Media.DrawingVisual();
             System.Windows.Media.DrawingContext drawingContext = drawingVisual.RenderOpen();
             drawingContext.DrawRectangle(new System.Windows.Media.SolidColorBrush(
@@ -863,14 +863,14 @@ namespace peltaza
                 return;
             }
             double num = System.Math.Sqrt(System.Math.Pow(stylusPoints[count - 1].X - stylusPoints[count - this.Nweiba - 1].X, 2.0) + System.Math.Pow(stylusPoints[count - 1].Y - stylusPoints[count - this.Nweiba - 1].Y, 2.0));
-            if (num < (double)(this.Nweiba * 2))
+            if (num < this.Nweiba * 2)
             {
                 return;
             }
             for (int i = 1; i < this.Nweiba; i++)
             {
                 System.Windows.Ink.DrawingAttributes drawingAttributes = new System.Windows.Ink.DrawingAttributes();
-                drawingAttributes.Width = this.inkCanvas.DefaultDrawingAttributes.Width * 1.2 * System.Math.Sin((double)i * 1.0 / (double)this.Nweiba);
+                drawingAttributes.Width = this.inkCanvas.DefaultDrawingAttributes.Width * 1.2 * System.Math.Sin(i * 1.0 / this.Nweiba);
                 drawingAttributes.Height = drawingAttributes.Width;
                 drawingAttributes.Color = this.inkCanvas.DefaultDrawingAttributes.Color;
                 stylusPointCollection = new System.Windows.Input.StylusPointCollection();
@@ -884,7 +884,7 @@ namespace peltaza
                 st.DrawingAttributes.IgnorePressure = true;
                 strokeCollection.Add(st);
             }
-            stylusPointCollection = (System.Windows.Input.StylusPointCollection)stylusPoints.Clone();
+            stylusPointCollection = stylusPoints.Clone();
             for (int j = 1; j < this.Nweiba; j++)
             {
                 stylusPointCollection.Remove(stylusPointCollection[count - j]);

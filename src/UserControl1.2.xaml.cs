@@ -862,7 +862,7 @@ namespace peltaza
         {
             if (v0 < 128)
             {
-                return (int)(v0 * 2 + 0);
+                return v0 * 2 + 0;
             }
             return 255;
         }
@@ -874,7 +874,7 @@ namespace peltaza
         {
             if (v0 > 127)
             {
-                return (int)(v0 * 2-255);
+                return v0 * 2 - 255;
             }
             return 0;
         }

@@ -457,8 +457,8 @@ namespace peltaza
             if (e.ChangedButton == MouseButton.Left | e.ChangedButton == MouseButton.Right)
             {
                 MouseC(sender, e);
-                this.p.X = Canvas.GetLeft((UIElement)GridPNG) - e.GetPosition(ca00).X;
-                this.p.Y = Canvas.GetTop((UIElement)GridPNG) - e.GetPosition(ca00).Y;
+                this.p.X = Canvas.GetLeft(GridPNG) - e.GetPosition(ca00).X;
+                this.p.Y = Canvas.GetTop(GridPNG) - e.GetPosition(ca00).Y;
             }
         }
 

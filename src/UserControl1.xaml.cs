@@ -182,10 +182,10 @@ namespace peltaza
             FD.ShowColor = true;
             // Opaque dark green is the background colour assumed until setP reads one from a
             // picture.
-            BKColor.A = (byte)255;
-            BKColor.G = (byte)47;
-            BKColor.R = (byte)0;
-            BKColor.B = (byte)0;
+            BKColor.A = 255;
+            BKColor.G = 47;
+            BKColor.R = 0;
+            BKColor.B = 0;
             // Each tick makes a border 10% + 2 px narrower and moves its left margin right by the
             // same amount, so its right edge stays in place; widths run 100 → 88 → 77.2 and so on.
             collectTimer.Interval = new System.TimeSpan(0, 0, 0, 0, 50);
