@@ -56,7 +56,7 @@ namespace peltaza
         /// Squeezes blank rows out of Img1. A row counts as blank when every pixel checked matches
         /// the four bytes of the top-left pixel. Rows with content are always kept, and blank rows
         /// are kept only at odd indices, so each blank run is roughly halved. Kept rows are packed
-        /// upward in a byte copy, and the bitmap is then cut to the kept height num. For example,
+        /// upward in a byte copy, and the bitmap is then cut to the kept height keptRows. For example,
         /// if rows 0 and 5 hold content and rows 1–4 are blank, rows 0, 1, 3 and 5 land in slots 0,
         /// 1, 2 and 3.
         /// </summary>
@@ -65,8 +65,7 @@ namespace peltaza
             this.buttC(sender, 1);
             int width = this.Img1.Width;
             int height = this.Img1.Height;
-            int num = 0;
-            int[] array = new int[height];
+            int keptRows = 0;
             if (this.Img02 != null)
             {
                 this.Img02.Dispose();
@@ -78,66 +77,65 @@ namespace peltaza
             System.IntPtr scan = bitmapData.Scan0;
             // The byte count assumes four bytes per pixel and no row padding, as in the 32-bit
             // pixel formats.
-            int num2 = width * height * 4;
-            byte[] array2 = new byte[num2];
-            System.Runtime.InteropServices.Marshal.Copy(scan, array2, 0, num2);
+            int byteCount = width * height * 4;
+            byte[] pixels = new byte[byteCount];
+            System.Runtime.InteropServices.Marshal.Copy(scan, pixels, 0, byteCount);
             // The top-left pixel is the reference background colour for the whole scan.
-            byte b = array2[0];
-            byte b2 = array2[1];
-            byte b3 = array2[2];
-            byte b4 = array2[3];
+            byte back0 = pixels[0];
+            byte back1 = pixels[1];
+            byte back2 = pixels[2];
+            byte back3 = pixels[3];
             for (int i = 0; i < height; i++)
             {
-                bool flag = false;
+                bool hasContent = false;
                 for (int j = 0; j < width; j++)
                 {
                     // The byte offset of pixel j in row i is (row * width + column) * 4.
-                    int num3 = (i * width + j) * 4;
-                    byte b5 = array2[num3 + 0];
-                    byte b6 = array2[num3 + 1];
-                    byte b7 = array2[num3 + 2];
-                    byte b8 = array2[num3 + 3];
-                    if (((b5 != b) | (b6 != b2) | (b7 != b3)) || b8 != b4)
+                    int offset = (i * width + j) * 4;
+                    byte px0 = pixels[offset + 0];
+                    byte px1 = pixels[offset + 1];
+                    byte px2 = pixels[offset + 2];
+                    byte px3 = pixels[offset + 3];
+                    if (((px0 != back0) | (px1 != back1) | (px2 != back2)) || px3 != back3)
                     {
-                        flag = true;
+                        hasContent = true;
                         break;
                     }
                 }
-                // Every row is copied into slot num, including blank rows. Whether the copy
-                // survives depends on whether num advances below; otherwise the next row
-                // overwrites it. Since num never exceeds i, no row that is still unread gets
+                // Every row is copied into slot keptRows, including blank rows. Whether the copy
+                // survives depends on whether keptRows advances below; otherwise the next row
+                // overwrites it. Since keptRows never exceeds i, no row that is still unread gets
                 // overwritten.
                 for (int k = 0; k < width; k++)
                 {
-                    int num4 = (num * width + k) * 4;
-                    int num5 = (i * width + k) * 4;
-                    array2[num4 + 0] = array2[num5 + 0];
-                    array2[num4 + 1] = array2[num5 + 1];
-                    array2[num4 + 2] = array2[num5 + 2];
-                    array2[num4 + 3] = array2[num5 + 3];
+                    int keptOffset = (keptRows * width + k) * 4;
+                    int rowOffset = (i * width + k) * 4;
+                    pixels[keptOffset + 0] = pixels[rowOffset + 0];
+                    pixels[keptOffset + 1] = pixels[rowOffset + 1];
+                    pixels[keptOffset + 2] = pixels[rowOffset + 2];
+                    pixels[keptOffset + 3] = pixels[rowOffset + 3];
                 }
-                if (flag)
+                if (hasContent)
                 {
-                    num++;
+                    keptRows++;
                 }
                 else if (i % 2 == 1)
                 {
-                    num++;
+                    keptRows++;
                 }
-                // Refreshes the progress text "kept/height" on the button whenever num is a
+                // Refreshes the progress text "kept/height" on the button whenever keptRows is a
                 // multiple of 11. DoEvents lets the button repaint during the loop.
-                if (num % 11 == 0)
+                if (keptRows % 11 == 0)
                 {
-                    ((System.Windows.Controls.Button)sender).Content = num + "/" + height;
+                    ((System.Windows.Controls.Button)sender).Content = keptRows + "/" + height;
                     DoEvents();
                 }
             }
-            System.IntPtr destination = scan;
-            System.Runtime.InteropServices.Marshal.Copy(array2, 0, destination, num2);
+            System.Runtime.InteropServices.Marshal.Copy(pixels, 0, scan, byteCount);
             this.Img1.UnlockBits(bitmapData);
-            // The new bitmap is num rows tall. Drawing the full-height Img1 into it at the origin
+            // The new bitmap is keptRows tall. Drawing the full-height Img1 into it at the origin
             // clips off everything below the packed rows.
-            System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(width, num);
+            System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(width, keptRows);
             System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(bitmap);
             graphics.DrawImage(this.Img1, 0, 0, width, height);
             graphics.Dispose();
@@ -164,7 +162,7 @@ namespace peltaza
         }
         private void radioYD_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            this.chkTM.IsChecked = new System.Nullable<bool>(false);
+            this.chkTM.IsChecked = false;
         }
         /// <summary>
         /// For radiozi it shows the tadd box empty and focused. The canvas takes ink only while
@@ -186,7 +184,7 @@ namespace peltaza
             {
                 this.inkCanvas.EditingMode = System.Windows.Controls.InkCanvasEditingMode.None;
             }
-            this.chkTM.IsChecked = new System.Nullable<bool>(true);
+            this.chkTM.IsChecked = true;
         }
         private void radioX_Unchecked(object sender, System.Windows.RoutedEventArgs e)
         {
@@ -475,7 +473,6 @@ namespace peltaza
         {
             this.CMenu.Visibility = System.Windows.Visibility.Hidden;
             string value = (sender as System.Windows.Controls.MenuItem).Uid ?? "";
-            string str = string.Concat((sender as System.Windows.Controls.MenuItem).Header);
             this.szyd = false;
             if (this.evgj != null)
             {
@@ -494,7 +491,6 @@ namespace peltaza
            
             this.CMenu.Visibility = System.Windows.Visibility.Hidden;
             string value = (sender as System.Windows.Controls.MenuItem).Uid ?? "";
-            string str = string.Concat((sender as System.Windows.Controls.MenuItem).Header);
             // FileMode.Open throws when the file named by the Uid does not exist.
             System.IO.FileStream fileStream = new System.IO.FileStream(value, System.IO.FileMode.Open);
             System.Windows.Ink.StrokeCollection strokes = new System.Windows.Ink.StrokeCollection(fileStream);
@@ -531,29 +527,29 @@ namespace peltaza
             // strokes. An underscore already present in the file would split a stroke too.
             text = text.Replace("，", ",");
             text = text.Replace(",,", "_");
-            string[] array = text.Split(new char[]
+            string[] strokeTexts = text.Split(new char[]
             {
                 '_'
             });
             System.Windows.Ink.StrokeCollection strokeCollection = new System.Windows.Ink.StrokeCollection();
-            for (int i = 0; i < array.Length; i++)
+            for (int i = 0; i < strokeTexts.Length; i++)
             {
-                string[] array2 = array[i].Split(new char[]
+                string[] fields = strokeTexts[i].Split(new char[]
                 {
                     ','
                 });
-                int num = 1;
+                int field = 1;
                 System.Windows.Input.StylusPointCollection stylusPointCollection = new System.Windows.Input.StylusPointCollection();
                 System.Windows.Ink.DrawingAttributes drawingAttributes = new System.Windows.Ink.DrawingAttributes();
                 drawingAttributes.Width = this.inkCanvas.DefaultDrawingAttributes.Width;
                 drawingAttributes.Height = drawingAttributes.Width;
-                drawingAttributes.Color = System.Windows.Media.Color.FromArgb(System.Convert.ToByte(array2[0].Substring(0, 2), 16), System.Convert.ToByte(array2[0].Substring(2, 2), 16), System.Convert.ToByte(array2[0].Substring(4, 2), 16), System.Convert.ToByte(array2[0].Substring(6, 2), 16));
+                drawingAttributes.Color = System.Windows.Media.Color.FromArgb(System.Convert.ToByte(fields[0].Substring(0, 2), 16), System.Convert.ToByte(fields[0].Substring(2, 2), 16), System.Convert.ToByte(fields[0].Substring(4, 2), 16), System.Convert.ToByte(fields[0].Substring(6, 2), 16));
                 // With the marker present, the coordinates start at field 2 and the stroke is
                 // smoothed with pressure ignored. Without it, field 1 is already the first x.
-                if (array2[1] == "滑")
+                if (fields[1] == "滑")
                 {
                     drawingAttributes.FitToCurve = true;
-                    num = 2;
+                    field = 2;
                     drawingAttributes.IgnorePressure = true;
                 }
                 else
@@ -561,14 +557,14 @@ namespace peltaza
                     drawingAttributes.FitToCurve = false;
                     drawingAttributes.IgnorePressure = false;
                 }
-                while (num <= array2.Length - 1)
+                while (field <= fields.Length - 1)
                 {
                     // pp is a StylusPoint struct, so each Add stores a copy and reusing the field
                     // is harmless.
-                    this.pp.X = wed0 + int.Parse(array2[num]);
-                    this.pp.Y = ht1 - int.Parse(array2[num + 1]);
+                    this.pp.X = wed0 + int.Parse(fields[field]);
+                    this.pp.Y = ht1 - int.Parse(fields[field + 1]);
                     stylusPointCollection.Add(this.pp);
-                    num += 2;
+                    field += 2;
                 }
                 this.stN = new System.Windows.Ink.Stroke(stylusPointCollection, drawingAttributes);
                 strokeCollection.Add(this.stN);
@@ -601,13 +597,13 @@ namespace peltaza
             stroke = new System.Windows.Ink.Stroke(pps, drawingAttributes);
             skd.Add(stroke);
             stroke.DrawingAttributes.IgnorePressure = true;
-            int num2 = (int)System.Math.Pow((System.Math.Pow(pps[0].X - pps[1].X, 2.0) + System.Math.Pow(pps[0].Y - pps[1].Y, 2.0)) * 8.0, 0.25);
+            int headLength = (int)System.Math.Pow((System.Math.Pow(pps[0].X - pps[1].X, 2.0) + System.Math.Pow(pps[0].Y - pps[1].Y, 2.0)) * 8.0, 0.25);
             for (int i = 0; i < 2; i++)
             {
                 System.Windows.Input.StylusPointCollection stylusPointCollection = new System.Windows.Input.StylusPointCollection();
                 stylusPointCollection.Add(pps[1]);
-                item.X = pps[1].X - num2 * System.Math.Cos(angle + 0.3 - 0.6 * i);
-                item.Y = pps[1].Y - num2 * System.Math.Sin(angle + 0.3 - 0.6 * i);
+                item.X = pps[1].X - headLength * System.Math.Cos(angle + 0.3 - 0.6 * i);
+                item.Y = pps[1].Y - headLength * System.Math.Sin(angle + 0.3 - 0.6 * i);
                 stylusPointCollection.Add(item);
                 stroke = new System.Windows.Ink.Stroke(stylusPointCollection, drawingAttributes);
                 skd.Add(stroke);
@@ -631,26 +627,26 @@ namespace peltaza
             System.Windows.Ink.Stroke stroke = new System.Windows.Ink.Stroke(stylusPointCollection, drawingAttributes);
             strokeCollection.Add(stroke);
             stroke.DrawingAttributes.IgnorePressure = true;
-            int num = (int)System.Math.Pow((System.Math.Pow(stylusPointCollection[0].X - stylusPointCollection[1].X, 2.0) + System.Math.Pow(stylusPointCollection[0].Y - stylusPointCollection[1].Y, 2.0)) * 8.0, 0.25);
+            int headLength = (int)System.Math.Pow((System.Math.Pow(stylusPointCollection[0].X - stylusPointCollection[1].X, 2.0) + System.Math.Pow(stylusPointCollection[0].Y - stylusPointCollection[1].Y, 2.0)) * 8.0, 0.25);
             for (int i = 0; i < 2; i++)
             {
-                double num2 = -(double)num * System.Math.Cos(angle + 0.4 - 0.8 * i) / 9.0;
-                double num3 = -(double)num * System.Math.Sin(angle + 0.4 - 0.8 * i) / 9.0;
+                double stepX = -(double)headLength * System.Math.Cos(angle + 0.4 - 0.8 * i) / 9.0;
+                double stepY = -(double)headLength * System.Math.Sin(angle + 0.4 - 0.8 * i) / 9.0;
                 for (int j = 0; j < 9; j++)
                 {
-                    System.Windows.Input.StylusPointCollection stylusPointCollection2 = new System.Windows.Input.StylusPointCollection();
+                    System.Windows.Input.StylusPointCollection segmentPoints = new System.Windows.Input.StylusPointCollection();
                     drawingAttributes = this.inkCanvas.DefaultDrawingAttributes.Clone();
                     drawingAttributes.Width = this.inkCanvas.DefaultDrawingAttributes.Width * (10 - j) / 10.0;
                     // The height copies the width of the stroke made just before, which for the
                     // first segment is the shaft.
                     drawingAttributes.Height = stroke.DrawingAttributes.Width;
-                    item.X = stylusPointCollection[1].X + num2 * j;
-                    item.Y = stylusPointCollection[1].Y + num3 * j;
-                    stylusPointCollection2.Add(item);
-                    item.X = stylusPointCollection[1].X + num2 * (j + 1);
-                    item.Y = stylusPointCollection[1].Y + num3 * (j + 1);
-                    stylusPointCollection2.Add(item);
-                    stroke = new System.Windows.Ink.Stroke(stylusPointCollection2, drawingAttributes);
+                    item.X = stylusPointCollection[1].X + stepX * j;
+                    item.Y = stylusPointCollection[1].Y + stepY * j;
+                    segmentPoints.Add(item);
+                    item.X = stylusPointCollection[1].X + stepX * (j + 1);
+                    item.Y = stylusPointCollection[1].Y + stepY * (j + 1);
+                    segmentPoints.Add(item);
+                    stroke = new System.Windows.Ink.Stroke(segmentPoints, drawingAttributes);
                     stroke.DrawingAttributes.IgnorePressure = true;
                     strokeCollection.Add(stroke);
                 }
@@ -670,17 +666,17 @@ namespace peltaza
             System.Windows.Ink.DrawingAttributes drawingAttributes = this.inkCanvas.DefaultDrawingAttributes.Clone();
             System.Windows.Ink.Stroke stroke;
             double angle = this.GetAngle(pps[0], pps[1]);
-            double num2 = (int)System.Math.Pow(System.Math.Pow(pps[0].X - pps[1].X, 2.0) + System.Math.Pow(pps[0].Y - pps[1].Y, 2.0), 0.5);
-            int num3 = (int)System.Math.Pow(num2, 0.5);
-            num2 /= 2 * num3 + 1;
-            for (int i = 0; i < num3 + 1; i++)
+            double length = (int)System.Math.Pow(System.Math.Pow(pps[0].X - pps[1].X, 2.0) + System.Math.Pow(pps[0].Y - pps[1].Y, 2.0), 0.5);
+            int n = (int)System.Math.Pow(length, 0.5);
+            length /= 2 * n + 1;
+            for (int i = 0; i < n + 1; i++)
             {
                 System.Windows.Input.StylusPointCollection stylusPointCollection = new System.Windows.Input.StylusPointCollection();
-                item.X = pps[1].X - 2 * i * num2 * System.Math.Cos(angle);
-                item.Y = pps[1].Y - 2 * i * num2 * System.Math.Sin(angle);
+                item.X = pps[1].X - 2 * i * length * System.Math.Cos(angle);
+                item.Y = pps[1].Y - 2 * i * length * System.Math.Sin(angle);
                 stylusPointCollection.Add(item);
-                item.X = pps[1].X - (2 * i + 1) * num2 * System.Math.Cos(angle);
-                item.Y = pps[1].Y - (2 * i + 1) * num2 * System.Math.Sin(angle);
+                item.X = pps[1].X - (2 * i + 1) * length * System.Math.Cos(angle);
+                item.Y = pps[1].Y - (2 * i + 1) * length * System.Math.Sin(angle);
                 stylusPointCollection.Add(item);
                 stroke = new System.Windows.Ink.Stroke(stylusPointCollection, drawingAttributes);
                 stroke.DrawingAttributes.IgnorePressure = true;
@@ -697,24 +693,24 @@ namespace peltaza
         {
             this.shan();
             System.Windows.Input.StylusPointCollection stylusPoints = st.StylusPoints;
-            System.Windows.Input.StylusPointCollection stylusPointCollection = new System.Windows.Input.StylusPointCollection();
+            System.Windows.Input.StylusPointCollection stylusPointCollection;
             System.Windows.Input.StylusPoint item = default(System.Windows.Input.StylusPoint);
             System.Windows.Ink.StrokeCollection strokeCollection = new System.Windows.Ink.StrokeCollection();
-            double num = System.Math.Sqrt(System.Math.Pow(st.GetBounds().Width, 2.0) + System.Math.Pow(st.GetBounds().Height, 2.0));
-            long num2 = (int)(System.Math.Pow(num + 10.0, 0.75) / 4.0);
-            long num3 = 2L * num2 + 1L;
-            for (long num4 = 0L; num4 < num2 + 1L; num4 += 1L)
+            double diagonal = System.Math.Sqrt(System.Math.Pow(st.GetBounds().Width, 2.0) + System.Math.Pow(st.GetBounds().Height, 2.0));
+            long n = (int)(System.Math.Pow(diagonal + 10.0, 0.75) / 4.0);
+            long parts = 2L * n + 1L;
+            for (long k = 0L; k < n + 1L; k += 1L)
             {
                 System.Windows.Ink.DrawingAttributes drawingAttributes = new System.Windows.Ink.DrawingAttributes();
                 drawingAttributes.Width = this.inkCanvas.DefaultDrawingAttributes.Width;
                 drawingAttributes.Height = drawingAttributes.Width;
                 drawingAttributes.Color = this.inkCanvas.DefaultDrawingAttributes.Color;
                 stylusPointCollection = new System.Windows.Input.StylusPointCollection();
-                item.X = stylusPoints[0].X * (num3 - 2L * num4) / num3 + stylusPoints[1].X * (2L * num4) / num3;
-                item.Y = stylusPoints[0].Y * (num3 - 2L * num4) / num3 + stylusPoints[1].Y * (2L * num4) / num3;
+                item.X = stylusPoints[0].X * (parts - 2L * k) / parts + stylusPoints[1].X * (2L * k) / parts;
+                item.Y = stylusPoints[0].Y * (parts - 2L * k) / parts + stylusPoints[1].Y * (2L * k) / parts;
                 stylusPointCollection.Add(item);
-                item.X = stylusPoints[0].X * (num3 - 2L * num4 - 1L) / num3 + stylusPoints[1].X * (2L * num4 + 1L) / num3;
-                item.Y = stylusPoints[0].Y * (num3 - 2L * num4 - 1L) / num3 + stylusPoints[1].Y * (2L * num4 + 1L) / num3;
+                item.X = stylusPoints[0].X * (parts - 2L * k - 1L) / parts + stylusPoints[1].X * (2L * k + 1L) / parts;
+                item.Y = stylusPoints[0].Y * (parts - 2L * k - 1L) / parts + stylusPoints[1].Y * (2L * k + 1L) / parts;
                 stylusPointCollection.Add(item);
                 st = new System.Windows.Ink.Stroke(stylusPointCollection, drawingAttributes);
                 st.DrawingAttributes.IgnorePressure = true;
@@ -732,30 +728,28 @@ namespace peltaza
         /// </summary>
         public double GetAngle(System.Windows.Point v1, System.Windows.Point v0, System.Windows.Point v2)
         {
-            double num = this.GetAngle(v0, v1) - this.GetAngle(v0, v2);
-            if (num > 3.1415926535897931)
+            double angle = this.GetAngle(v0, v1) - this.GetAngle(v0, v2);
+            if (angle > System.Math.PI)
             {
-                num -= 2d * System.Math.PI;
+                angle -= 2d * System.Math.PI;
             }
-            if (num < -3.1415926535897931)
+            if (angle < -System.Math.PI)
             {
-                num += 6.2831853071795862;
+                angle += 2d * System.Math.PI;
             }
-            return num;
+            return angle;
         }
         public double GetAngle(System.Windows.Input.StylusPoint v1, System.Windows.Input.StylusPoint v2)
         {
             double y = v2.Y - v1.Y;
             double x = v2.X - v1.X;
-            double angle = this.GetAngle(y, x);
-            return angle;
+            return this.GetAngle(y, x);
         }
         public double GetAngle(System.Windows.Point v1, System.Windows.Point v2)
         {
             double y = v2.Y - v1.Y;
             double x = v2.X - v1.X;
-            double angle = this.GetAngle(y, x);
-            return angle;
+            return this.GetAngle(y, x);
         }
         /// <summary>
         /// Atan2 yields radians in [-π, π]. Because screen y grows downward, positive angles turn
@@ -763,8 +757,7 @@ namespace peltaza
         /// </summary>
         public double GetAngle(double y, double x)
         {
-            double num = System.Math.Atan2(y, x);
-            return num;
+            return System.Math.Atan2(y, x);
         }
         #endregion
         /// <summary>
@@ -854,7 +847,7 @@ namespace peltaza
         {
 
             System.Windows.Input.StylusPointCollection stylusPoints = st.StylusPoints;
-            System.Windows.Input.StylusPointCollection stylusPointCollection = new System.Windows.Input.StylusPointCollection();
+            System.Windows.Input.StylusPointCollection stylusPointCollection;
             System.Windows.Input.StylusPoint item = default(System.Windows.Input.StylusPoint);
             System.Windows.Ink.StrokeCollection strokeCollection = new System.Windows.Ink.StrokeCollection();
             int count = stylusPoints.Count;
@@ -862,8 +855,8 @@ namespace peltaza
             {
                 return;
             }
-            double num = System.Math.Sqrt(System.Math.Pow(stylusPoints[count - 1].X - stylusPoints[count - this.Nweiba - 1].X, 2.0) + System.Math.Pow(stylusPoints[count - 1].Y - stylusPoints[count - this.Nweiba - 1].Y, 2.0));
-            if (num < this.Nweiba * 2)
+            double tailLength = System.Math.Sqrt(System.Math.Pow(stylusPoints[count - 1].X - stylusPoints[count - this.Nweiba - 1].X, 2.0) + System.Math.Pow(stylusPoints[count - 1].Y - stylusPoints[count - this.Nweiba - 1].Y, 2.0));
+            if (tailLength < this.Nweiba * 2)
             {
                 return;
             }
