@@ -69,7 +69,7 @@ namespace peltaza {
 		private long ybk = 25;
 
 		/// <summary>
-		/// Options copied from the PDF dialog in button51png. Bfs turns on recolouring and bottom
+		/// Options copied from the PDF dialog in PdfToPng. Bfs turns on recolouring and bottom
 		/// trimming, Bll lays pages out in two columns, and Bll21 draws each page twice with the
 		/// second copy shifted left.
 		/// </summary>
@@ -148,7 +148,7 @@ namespace peltaza {
 
 
 		/// <summary>
-		/// Path of the picture file last built by bld1_Click or bsv; both overwrite it.
+		/// Path of the picture file last built by LoadPane or bsv; both overwrite it.
 		/// </summary>
 		string nm;
 		/// <summary>
@@ -313,19 +313,19 @@ namespace peltaza {
 				try {
 					if (!Directory.Exists(fis)) Directory.CreateDirectory(fis);
 					if (!File.Exists(fis + @"画图示例双曲线.txt")) {
-						StreamWriter sw1 = new StreamWriter(fis + @"画图示例双曲线.txt", false);
-						sw1.Write("FF00DD00,-100,0,100,0,,FF00DD00,滑,0,100,0,-100,,FFDDDD00,滑,9,100,15,60,30,30,60,15,100,9,,FFDDDD00,滑,-9,-100,-15,-60,-30,-30,-60,-15,-100,-9");
-						sw1.Close();
+						StreamWriter writer = new StreamWriter(fis + @"画图示例双曲线.txt", false);
+						writer.Write("FF00DD00,-100,0,100,0,,FF00DD00,滑,0,100,0,-100,,FFDDDD00,滑,9,100,15,60,30,30,60,15,100,9,,FFDDDD00,滑,-9,-100,-15,-60,-30,-30,-60,-15,-100,-9");
+						writer.Close();
 					}
 				} catch (Exception) {
 				}
 
 				// Each pane gets its id, the screen scale factor and the samples folder before any
 				// file is loaded.
-				double i = this.GetScreenScaleFactor();
+				double scaleFactor = this.GetScreenScaleFactor();
 				for (int uc = 1; uc < 5; uc++) {
 					u[uc].id = uc;
-					u[uc].DPIs = i;
+					u[uc].DPIs = scaleFactor;
 					u[uc].DirTu = fis;
 				}
 				cktbu1_Click(null, null);
@@ -422,14 +422,13 @@ namespace peltaza {
 								btl_Click(null, null);
 							}
 							else if (nm == "xp" | nm == "2") {//[2]
-								Window1 wxp = new Window1();
-								wxp.Show();
+								new Window1().Show();
 							}
 							else if (nm == "q" | nm == "qu") {
 								// q or qu loads the saved files into the pane numbered by this
 								// argument's position, then scrolls so that the bottom of its ink
 								// sits mid-window.
-								bld1_Click(i2);
+								LoadPane(i2);
 								u[i2].scr.ScrollToVerticalOffset(u[i2].inkCanvas.Strokes.GetBounds().Bottom - Height / 2);
 							}
 							else if (nm == "0") {
@@ -438,7 +437,7 @@ namespace peltaza {
 							else if (nm.Length == 2) {
 								if (nm[0] == 'q') {
 									int i0 = int.Parse(nm[1].ToString() ?? "");
-									bld1_Click(i0);
+									LoadPane(i0);
 									u[i0].scr.ScrollToVerticalOffset(u[i0].inkCanvas.Strokes.GetBounds().Bottom - Height / 2);
 								}
 								if (nm[0] == 'p')//p2
@@ -542,8 +541,7 @@ namespace peltaza {
 				using (System.Drawing.Graphics gr = System.Drawing.Graphics.FromHwnd(handle))
 				{
 					// Returns the horizontal DPI divided by 96, so 144 DPI gives 1.5.
-					double  scale = gr.DpiX / 96d;
-					return scale;
+					return gr.DpiX / 96d;
 				}
 			}
 		}
@@ -551,7 +549,7 @@ namespace peltaza {
 		/// <summary>
 		/// Loads a document or picture into u1. Files with .doc, .docx, .ppt or .pptx extensions
 		/// are first exported to Word转.pdf in the program folder when both interop assemblies are
-		/// present. A PDF is then rendered to a PNG by button51png, and the resulting path is shown
+		/// present. A PDF is then rendered to a PNG by PdfToPng, and the resulting path is shown
 		/// in u1. If the PDF renderer is missing or the render dialog is cancelled, nothing is
 		/// loaded; if rendering fails, its message is shown and nothing is loaded.
 		/// </summary>
@@ -581,7 +579,7 @@ namespace peltaza {
 				cgn.SelectedIndex = 0;
 				if (File.Exists(sPath + "O2S.Components.PDFRender4NET.dll")) {
 					try {
-						if (!button51png(ref nm)) return;
+						if (!PdfToPng(ref nm)) return;
 					} catch (Exception err) {
 						// A wrong password or a page the file lacks ends the import with its message.
 						button5.Content = "转Png";
@@ -629,8 +627,8 @@ namespace peltaza {
 		/// at left 949. When maximized, the work area is used instead of the window size.
 		/// </summary>
 		private void Window_SizeChanged(object sender, System.Windows.SizeChangedEventArgs e) {
-			double H = 0;
-			double W = 0;
+			double H;
+			double W;
 			if (WindowState == System.Windows.WindowState.Maximized) {
 				g0.Width = SystemParameters.WorkArea.Width + 0;
 				g0.Height = SystemParameters.WorkArea.Height - 0 - ybk;
@@ -884,14 +882,14 @@ namespace peltaza {
 		/// skips the dialog and is rendered at scale 50 to readme.Png. A wrong password, or a page
 		/// list naming a page the file lacks, throws.
 		/// </summary>
-		private bool button51png(ref string nm)
+		private bool PdfToPng(ref string nm)
 		{
 			string scl;
 			System.Drawing.Bitmap Img = null;
 			Bfs = false;
 			int wuc = 0;
 			string spg = "";
-			PDFFile pdfFile = null;
+			PDFFile pdfFile;
 			try {
 				pdfFile = PDFFile.Open(nm);
 			} catch (Exception) {
@@ -906,8 +904,8 @@ namespace peltaza {
 				}
 				// The typed password is encoded with the system default code page before it is
 				// passed to the renderer.
-				byte[] m_password = System.Text.Encoding.Default.GetBytes(w0.msg);
-				pdfFile = PDFFile.Open(nm, m_password);
+				byte[] password = System.Text.Encoding.Default.GetBytes(w0.msg);
+				pdfFile = PDFFile.Open(nm, password);
 			}
 			AboutBoxPNG w = new AboutBoxPNG();
 			w.Left = (int)(SystemParameters.WorkArea.Width / 2 - w.Width / 2);
@@ -952,7 +950,6 @@ namespace peltaza {
 			// Page numbers go into fc starting at index 1, and i counts them; an empty list means
 			// every page in order. fc holds every page once and grows for a longer list.
 			Int32 i = 0;
-			string[] zfc = new string[99];
 			int[] fc = new int[pdfFile.PageCount + 1];
 			// Full-width dashes and commas, underscores and spaces are folded into - and , so
 			// 1-3，5 and 1_3 5 parse alike. Both yield pages 1, 2, 3 and 5, with i = 4.
@@ -995,7 +992,7 @@ namespace peltaza {
 					Img = (System.Drawing.Bitmap)Img0.Clone();
 					// In the Bll21 layout the first page is followed below by a copy shifted left
 					// by a third of its width, so that copy's left third falls outside the canvas.
-					if (Bll21) Img = BitmapAdd(Img, Img0, -Img0.Width / 3, Bfs ? button52_Click(Img) + 1 : Img.Height);
+					if (Bll21) Img = BitmapAdd(Img, Img0, -Img0.Width / 3, Bfs ? LastContentRow(Img) + 1 : Img.Height);
 					Img0.Dispose();
 				}
 				else {
@@ -1010,15 +1007,15 @@ namespace peltaza {
 						Img0.Dispose();
 					}
 					else if (Bll21) {
-						Img = BitmapAdd(Img, Img0, 0, Bfs ? button52_Click(Img) + 1 : Img.Height);
-						Img = BitmapAdd(Img, Img0, -Img0.Width / 3, Bfs ? button52_Click(Img) + 1 : Img.Height);
+						Img = BitmapAdd(Img, Img0, 0, Bfs ? LastContentRow(Img) + 1 : Img.Height);
+						Img = BitmapAdd(Img, Img0, -Img0.Width / 3, Bfs ? LastContentRow(Img) + 1 : Img.Height);
 						Img0.Dispose();
 					}
 					else {
 						// Default layout: each page goes under the previous one. When recolouring,
 						// it goes directly under the last row that differs from the background, so
 						// blank page margins collapse.
-						Img = BitmapAdd(Img, Img0, 0, Bfs ? button52_Click(Img) + 1 : Img.Height);
+						Img = BitmapAdd(Img, Img0, 0, Bfs ? LastContentRow(Img) + 1 : Img.Height);
 						Img0.Dispose();
 					}
 				}
@@ -1037,7 +1034,7 @@ namespace peltaza {
 			}
 			else
 			{
-				Img2 = new System.Drawing.Bitmap(Img.Width, Bfs ? button52_Click(Img) + 1 : Img.Height);
+				Img2 = new System.Drawing.Bitmap(Img.Width, Bfs ? LastContentRow(Img) + 1 : Img.Height);
 			}
 			System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(Img2);
 			g.DrawImage(Img, 0, 0, Img.Width, Img.Height);
@@ -1068,24 +1065,24 @@ namespace peltaza {
 				System.Runtime.InteropServices.Marshal.Copy(ptr, rgbValues, 0, bytes);//复制图像像素数组
 				// The top-left pixel is the background reference, and its channel sum is compared
 				// with every pixel's.
-				byte r0 = rgbValues[0], g0 = rgbValues[1], b0 = rgbValues[2], a0 = rgbValues[3];
-				int rgb0 = r0 + g0 + b0;
-				byte rr = Cfs.B, gr = Cfs.G, br = Cfs.R;
+				byte blue0 = rgbValues[0], green0 = rgbValues[1], red0 = rgbValues[2];
+				int backgroundSum = blue0 + green0 + red0;
+				byte fillBlue = Cfs.B, fillGreen = Cfs.G, fillRed = Cfs.R;
 
 				for (int row = 0; row < Img.Height; row++)//转背景色，转文字颜色
 				{
 					if (row % 10 == 0) { button5.Content = "转色：" + (row * 100 / hg) + "%";DoEvents(); }
 					for (int j = 0; j < wd; j++) {
-						byte r = rgbValues[(row * wd + j) * 4 + 0], gn = rgbValues[(row * wd + j) * 4 + 1],
-							b = rgbValues[(row * wd + j) * 4 + 2], a = rgbValues[(row * wd + j) * 4 + 3];
+						byte blue = rgbValues[(row * wd + j) * 4 + 0], green = rgbValues[(row * wd + j) * 4 + 1],
+							red = rgbValues[(row * wd + j) * 4 + 2];
 						// Pixels whose channel sum is within wuc of the reference take the chosen
 						// colour, and all others are inverted. With a white reference (sum 765)
 						// and wuc 30, a pixel summing 750 becomes the new background and black
 						// text (0,0,0) turns white; alpha is left unchanged.
-						if (fanwei(r + gn + b, rgb0, wuc)) {
-							rgbValues[(row * wd + j) * 4 + 0] = rr;
-							rgbValues[(row * wd + j) * 4 + 1] = gr;
-							rgbValues[(row * wd + j) * 4 + 2] = br;
+						if (fanwei(blue + green + red, backgroundSum, wuc)) {
+							rgbValues[(row * wd + j) * 4 + 0] = fillBlue;
+							rgbValues[(row * wd + j) * 4 + 1] = fillGreen;
+							rgbValues[(row * wd + j) * 4 + 2] = fillRed;
 						}
 						else {
 							rgbValues[(row * wd + j) * 4 + 0] = (byte)(255 - rgbValues[(row * wd + j) * 4 + 0]);
@@ -1136,9 +1133,9 @@ namespace peltaza {
 			System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(bmp);
 			g.DrawImage(im1, 0, 0, im1.Width, im1.Height);
 			g.DrawImage(im2, x, y, im2.Width, im2.Height);
-			System.Drawing.Pen p = new System.Drawing.Pen(System.Drawing.Brushes.Gray, 2);
-			if(x > im2.Width) g.DrawLine(p, (x + im2.Width - 1) / 2, (float)(y + im2.Height * 0.1), (x + im2.Width + 1) / 2, (float)(y + im2.Height * 0.9));
-			p.Dispose();
+			System.Drawing.Pen dividerPen = new System.Drawing.Pen(System.Drawing.Brushes.Gray, 2);
+			if(x > im2.Width) g.DrawLine(dividerPen, (x + im2.Width - 1) / 2, (float)(y + im2.Height * 0.1), (x + im2.Width + 1) / 2, (float)(y + im2.Height * 0.9));
+			dividerPen.Dispose();
 			g.Dispose();
 			im1.Dispose();
 
@@ -1157,17 +1154,17 @@ namespace peltaza {
 		/// returns that row's index, so callers add 1 to get a height. For a 100-row image with
 		/// content down to row 59, it returns 59 and the cropped height is 60.
 		/// </summary>
-		private int button52_Click(System.Drawing.Bitmap  Img1)
+		private int LastContentRow(System.Drawing.Bitmap  image)
 		{//自动取背景色 删除尾部
-			int i = Img1.Height;
-			int hh = 0;
-			System.Drawing.Color cl = Img1.GetPixel(1, 1);
+			int i = image.Height;
+			int found = 0;
+			System.Drawing.Color background = image.GetPixel(1, 1);
 			for (int j = i - 1; j > 0; j--)
 			{
 				i = j;
-				if (hh == 1) break;
-				for (int k = Img1.Width - 1; k > 0; k--)
-					 if (Img1.GetPixel(k, j) != cl) { hh = 1; break; }
+				if (found == 1) break;
+				for (int k = image.Width - 1; k > 0; k--)
+					 if (image.GetPixel(k, j) != background) { found = 1; break; }
 				
 			}
 			return  i + 1;
@@ -1206,7 +1203,7 @@ namespace peltaza {
 		/// on any exception.
 		/// </summary>
 		public bool WordToPdf(object sourcePath, string targetPath) {
-			bool result = false;
+			bool result;
 			button5.Content = "word转pdf...";
 			DoEvents();
 			Microsoft.Office.Interop.Word.WdExportFormat exportFormat = Microsoft.Office.Interop.Word.WdExportFormat.wdExportFormatPDF;
@@ -1330,8 +1327,8 @@ namespace peltaza {
 			}
 			else {
 				if (!File.Exists(sPath + "O2S.Components.PDFRender4NET.dll")) { System.Diagnostics.Process.Start(sPath + "说明书.pdf"); return; }
-				string nm = sPath + "说明书.pdf";
-				button51png(ref nm);
+				string manualPath = sPath + "说明书.pdf";
+				PdfToPng(ref manualPath);
 				u1.setP(sPath + "说明书.pdf");
 				Window_SizeChanged(null, null);
 			}
@@ -1602,9 +1599,9 @@ namespace peltaza {
 		/// Moves a pane to another host grid. The current parent must be a Grid, because the child
 		/// is removed from it before being added to the new one.
 		/// </summary>
-		private void SetParent(UserControl1 child, Grid p) {
+		private void SetParent(UserControl1 child, Grid newParent) {
 			((Grid)child.Parent).Children.Remove(child);
-			p.Children.Add(child);
+			newParent.Children.Add(child);
 		}
 		/// <summary>
 		/// Dispatches numbered requests raised by the panes: 0 close, 1 show the tool panel, 2
@@ -1616,8 +1613,8 @@ namespace peltaza {
 			if (i == 1) { Canvas.SetTop(ca2, 222); }
 			if (i == 2) { btHelp_Click(null, null); }
 			if (i == 3) {
-				System.Windows.Controls.RadioButton radio0 = (System.Windows.Controls.RadioButton)this.FindName("radio" + s);
-				if (radio0.IsChecked == false) radio0.IsChecked = true;
+				System.Windows.Controls.RadioButton modeRadio = (System.Windows.Controls.RadioButton)this.FindName("radio" + s);
+				if (modeRadio.IsChecked == false) modeRadio.IsChecked = true;
 				u1.Sub1(int.Parse(s));
 				u2.Sub1(int.Parse(s));
 				u3.Sub1(int.Parse(s));
@@ -1644,29 +1641,29 @@ namespace peltaza {
 			if (sender.Equals(bld2)) n = 2;
 			if (sender.Equals(bld3)) n = 3;
 			if (sender.Equals(bld4)) n = 4;
-			bld1_Click(n);
+			LoadPane(n);
 			sleepms(200);
 			((Button)sender).Content = zt;
 		}
 		
 
 		/// <summary>
-		/// Loads pane Pfi2 from the 上一节 folder. Files come from pane Pfi once a save button has
+		/// Loads the given pane from the 上一节 folder. Files come from pane Pfi once a save button has
 		/// been used, so after 存2 the 取3 button loads P2.Png and P2.dr into u3; while Pfi is still
 		/// 0, each pane loads its own number. A missing picture passes an empty path to setP. Ink
 		/// from the .dr file is added to the strokes already present, and Nedit 0 marks the pane
 		/// unedited.
 		/// </summary>
-		private void bld1_Click(int Pfi2) {//上一节
+		private void LoadPane(int pane) {//上一节
 			string pdir = sPath + "上一节\\"; if (!Directory.Exists(pdir)) Directory.CreateDirectory(pdir);
-			nm = pdir + "P" + s1s2(Pfi, Pfi2) + ".Png";
+			nm = pdir + "P" + s1s2(Pfi, pane) + ".Png";
 			if (File.Exists(nm))
-			{ u[Pfi2].setP(nm); }
+			{ u[pane].setP(nm); }
 			else
-			{ u[Pfi2].setP(""); }
-			string fdr = pdir + "P" + s1s2(Pfi, Pfi2) + ".dr";
-			if (File.Exists(fdr)) LoadIsf(u[Pfi2], fdr);
-			u[Pfi2].Nedit = 0; u[Pfi2].scr.VerticalScrollBarVisibility = ScrollBarVisibility.Auto; u[Pfi2].scr.HorizontalScrollBarVisibility = ScrollBarVisibility.Auto;
+			{ u[pane].setP(""); }
+			string inkPath = pdir + "P" + s1s2(Pfi, pane) + ".dr";
+			if (File.Exists(inkPath)) LoadIsf(u[pane], inkPath);
+			u[pane].Nedit = 0; u[pane].scr.VerticalScrollBarVisibility = ScrollBarVisibility.Auto; u[pane].scr.HorizontalScrollBarVisibility = ScrollBarVisibility.Auto;
 		}
 		private int s1s2(int v1,int v2) {
 			if (v1 == 0) return v2; else return v1;
@@ -1731,7 +1728,7 @@ namespace peltaza {
 		}
 
 		private void button_KeyDown(object sender, KeyEventArgs e) {
-			button.Content = "K:" + ((System.Windows.Input.Key)(0 + (int)e.Key));
+			button.Content = "K:" + e.Key;
 		}
 
 		private void butqx_Click(object sender, RoutedEventArgs e) {
@@ -2005,11 +2002,11 @@ namespace peltaza {
 			Polygon poly;
 			int A =0,B = 0;
 			poly = new Polygon();
-			Point p = new Point();p.X = 0;p.Y = 0;
+			Point point = new Point();point.X = 0;point.Y = 0;
 			PointCollection pc1;pc1 = poly.Points;
 			var sj = s_1[s_1.Count - 1].StylusPoints;
 			for (int i = 0;i<sj.Count;i++){
-				p.X = sj[i].X - A;p.Y = sj[i].Y - B;pc1.Add(p);
+				point.X = sj[i].X - A;point.Y = sj[i].Y - B;pc1.Add(point);
 			}
 			poly.Points = pc1;poly.Margin = new Thickness(A , B , 0, 0);poly.Fill = C;
 			return poly;
