@@ -1,7 +1,7 @@
 /*
  * Handles the whiteboard's pointer, drag-and-drop and editing events for part of the control. A
  * dropped file is routed by extension: slide shows open externally, Word files go through
- * WordToPdf, PDFs are rendered by button51png into one tall PNG, and the resulting image path goes
+ * WordToPdf, PDFs are rendered by PdfToPng into one tall PNG, and the resulting image path goes
  * to setP. Dragging works the same way for the picture, the note canvas and GridPNG. On mouse down
  * the element captures the mouse and stores its position minus the pointer position in p. Each
  * move then adds the pointer position back, so the grab point stays under the cursor. Stroke
@@ -46,9 +46,9 @@ namespace peltaza
         /// BitmapImage. OnLoad makes EndInit read the whole stream at once, so the image stays
         /// usable after the using block disposes the stream.
         /// </summary>
-        public System.Windows.Media.Imaging.BitmapImage Bitmap2BitmapImage(D.Bitmap ImageOriginal)
+        public System.Windows.Media.Imaging.BitmapImage Bitmap2BitmapImage(D.Bitmap source)
         {
-            D.Bitmap bt = new D.Bitmap(ImageOriginal);
+            D.Bitmap bt = new D.Bitmap(source);
             System.Windows.Media.Imaging.BitmapImage BitmapImageTemp = new System.Windows.Media.Imaging.BitmapImage();
 
 
@@ -147,24 +147,24 @@ namespace peltaza
                 captri = 0;
                 // Only the first file of a multi-file drop is used, and its whole path is
                 // lowercased before it is passed on.
-                String sExt = ((Array)e.Data.GetData(DataFormats.FileDrop)).GetValue(0).ToString();
+                String path = ((Array)e.Data.GetData(DataFormats.FileDrop)).GetValue(0).ToString();
 
-                sExt = sExt.ToLower();
-                string sex = System.IO.Path.GetExtension(sExt).ToLower();
+                path = path.ToLower();
+                string extension = System.IO.Path.GetExtension(path).ToLower();
                 // Slide shows are handed to the shell's default program and never reach the board.
-                if (sex == ".ppt" | sex == ".pptx")
+                if (extension == ".ppt" | extension == ".pptx")
                 {
-                    Process.Start(sExt);
+                    Process.Start(path);
                     return;
                 }
-                else if (sex == ".doc" | sex == ".docx" | sex == ".pdf")
+                else if (extension == ".doc" | extension == ".docx" | extension == ".pdf")
                 {
 
                 }
                 else
                 {
                     // Any other extension (pictures, for example) is passed straight to setP.
-                    setP(sExt);
+                    setP(path);
                     return;
                 }
 
@@ -172,7 +172,7 @@ namespace peltaza
 
 
                 DoEvents();
-                if (".doc".Equals(sex) | ".docx".Equals(sex) | ".ppt".Equals(sex) | ".pptx".Equals(sex))
+                if (".doc".Equals(extension) | ".docx".Equals(extension) | ".ppt".Equals(extension) | ".pptx".Equals(extension))
                 {
                     // Conversion runs only when both interop assemblies sit in sPath. Otherwise
                     // the extension stays a Word one and the original path goes to setP.
@@ -182,16 +182,16 @@ namespace peltaza
                             // The conversion always writes to the same file in sPath, overwriting
                             // the previous result, and the path is then treated as a PDF. A failed
                             // conversion ends the drop, so no earlier Word转.pdf is shown.
-                            if (!WordToPdf(sExt, sPath + "Word转.pdf"))
+                            if (!WordToPdf(path, sPath + "Word转.pdf"))
                             {
                                 MessageBox.Show("Word文件转换失败。");
                                 return;
                             }
-                            sExt = sPath + "Word转.pdf";
-                            sex = ".pdf";
+                            path = sPath + "Word转.pdf";
+                            extension = ".pdf";
                         }
                 }
-                if (".pdf".Equals(sex))
+                if (".pdf".Equals(extension))
                 {
                     cgn.SelectedIndex = 0;
                     if (System.IO.File.Exists(sPath + "O2S.Components.PDFRender4NET.dll"))
@@ -205,7 +205,7 @@ namespace peltaza
                         }
 
                             // On success the ref argument now holds the path of the generated PNG.
-                            if (!button51png(ref sExt))
+                            if (!PdfToPng(ref path))
                             {
                                 ev1.Invoke(1, "");
                                 return;
@@ -218,9 +218,9 @@ namespace peltaza
                         return;
                     }
                 }
-                setP(sExt);
+                setP(path);
             }
-            catch (Exception b) { MessageBox.Show(b.Message); }
+            catch (Exception ex) { MessageBox.Show(ex.Message); }
         }
 
         #endregion
@@ -235,7 +235,7 @@ namespace peltaza
         /// </summary>
         public bool WordToPdf(object sourcePath, String targetPath)
         {
-            bool result = false;
+            bool result;
             WdExportFormat exportFormat = WdExportFormat.wdExportFormatPDF;
             object missingValue = Type.Missing;
             Microsoft.Office.Interop.Word.Application appWord = null;
@@ -293,28 +293,28 @@ namespace peltaza
         /// Renders every page of the PDF at nm into one tall bitmap, saves it as pdf.Png in sPath,
         /// shows it through setP and replaces nm with that PNG path.
         /// </summary>
-        private bool button51png(ref string nm)
+        private bool PdfToPng(ref string nm)
         {
-            string b = "105";
-            D.Bitmap img = null;
+            string resolution = "105";
+            D.Bitmap sheet;
 
 
             D.Graphics g;
-            int pdfHeight = 0, pdfWidth = 0;
+            int pdfHeight, pdfWidth;
             PDFFile pdfFile = PDFFile.Open(nm);
             try
             {
                 // The second argument is 105 × 2.542 ≈ 266.9, used for every page.
-                D.Bitmap pdfPageImage = pdfFile.GetPageImage(0, Convert.ToSingle(b) * 2.542F);
+                D.Bitmap pdfPageImage = pdfFile.GetPageImage(0, Convert.ToSingle(resolution) * 2.542F);
                 //取得图片宽，高
                 pdfWidth = pdfPageImage.Width;
                 // The whole canvas is sized from the first page. Each page gets a slot of pdfHeight +
                 // 2 pixels, so a 1000-pixel-high page in a 3-page file makes a 3006-pixel image.
                 pdfHeight = pdfPageImage.Height;
                 //生成一个高度为(pdfHeight+2)*PDF文件总页数，宽度为pdfWidth的图片
-                img = new D.Bitmap(pdfWidth, (pdfHeight + 2) * pdfFile.PageCount);
+                sheet = new D.Bitmap(pdfWidth, (pdfHeight + 2) * pdfFile.PageCount);
                 //通过图片生成绘图对像
-                g = D.Graphics.FromImage(img);
+                g = D.Graphics.FromImage(sheet);
 
                 D.Pen pen = new D.Pen(D.Brushes.Gray, 2);
                 //循环读取PDF中的每页图片，并绘制到创建的图片中
@@ -325,7 +325,7 @@ namespace peltaza
                         // For page 2 of that example, the gray 2-pixel separator is drawn at y = 1002
                         // − 2 = 1000, inset 5 pixels from each side, and the page image starts at y =
                         // 1002.
-                        pdfPageImage = pdfFile.GetPageImage(i - 1, Convert.ToSingle(b) * 2.542F);
+                        pdfPageImage = pdfFile.GetPageImage(i - 1, Convert.ToSingle(resolution) * 2.542F);
                         g.DrawLine(pen, new D.PointF(5, (pdfHeight + 2) * (i - 1) - 2),
                             new D.PointF(pdfWidth - 5, (pdfHeight + 2) * (i - 1) - 2));
                     }
@@ -337,10 +337,10 @@ namespace peltaza
                 }
                 //生成文件
                 nm = sPath + "pdf.Png";
-                img.Save(nm, DI.ImageFormat.Png);
+                sheet.Save(nm, DI.ImageFormat.Png);
                 g.Dispose();
                 pen.Dispose();
-                img.Dispose();
+                sheet.Dispose();
 
          
 
@@ -374,7 +374,7 @@ namespace peltaza
                 for (int i = 1; i < 51; i++)
                 {
                     var v = DateTime.Now.AddMilliseconds(20);
-                    scr.ScrollToVerticalOffset((double)scr.VerticalOffset +
+                    scr.ScrollToVerticalOffset(scr.VerticalOffset +
                         (1 - Math.Cos(i * 3.14159 / 25)) * (scr.Height - 30) / 100);
                     DoEvents();
                     while (DateTime.Now < v) DoEvents();
@@ -516,13 +516,13 @@ namespace peltaza
         /// Mode 1 captures, mode 0 releases and any other value changes nothing. The return value
         /// is whether the element holds capture afterwards.
         /// </summary>
-        private bool MouseC(object sender, int Value_014)
+        private bool MouseC(object sender, int mode)
         {
-            if (Value_014 == 1)
+            if (mode == 1)
             {
                 (sender as UIElement).CaptureMouse();
             }
-            if (Value_014 == 0)
+            if (mode == 0)
             {
                 (sender as UIElement).ReleaseMouseCapture();
             }
@@ -558,7 +558,7 @@ namespace peltaza
             buttC(sender, 1);
             // X is fixed at 20. Y is chosen between bd.Margin.Top and a point 200 pixels above the
             // bottom of the visible area, depending on which side of that limit bd lies.
-            Point pc = new Point(20, iif(bd.Margin.Top < scr.VerticalOffset + this.Height - 200
+            Point pastePoint = new Point(20, iif(bd.Margin.Top < scr.VerticalOffset + this.Height - 200
                 , bd.Margin.Top, scr.VerticalOffset + this.Height - 200));
             // In ppt mode the paste goes to the recorded copy position. Otherwise it happens only
             // for buttonPa.
@@ -566,7 +566,7 @@ namespace peltaza
                 inkCanvas.Paste(pcopy);//复制位置
             else
                 if (sender == buttonPa)
-                inkCanvas.Paste(pc);
+                inkCanvas.Paste(pastePoint);
             buttC(sender, 2);
         }
 
@@ -677,24 +677,22 @@ namespace peltaza
         /// </summary>
         private System.Windows.Input.StylusPoint p2p(Point p1)
         {
-            System.Windows.Input.StylusPoint p0 = new System.Windows.Input.StylusPoint()
+            return new System.Windows.Input.StylusPoint()
             {
                 X = p1.X,
                 Y = p1.Y
             };
-            return p0;
         }
         /// <summary>
         /// Reverse conversion, which drops the stylus point's pressure.
         /// </summary>
         private Point p2p(StylusPoint p1)
         {
-            Point p0 = new Point()
+            return new Point()
             {
                 X = p1.X,
                 Y = p1.Y
             };
-            return p0;
         }
         #endregion
     }

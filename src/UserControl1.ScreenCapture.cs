@@ -40,28 +40,28 @@ namespace peltaza
             // The rectangle always starts at the screen origin. Width and height are cast to int
             // before the integer multiply and divide, so a 1920x1040 work area with b = 50 gives
             // 960x520.
-            System.Drawing.Rectangle rctPhysicSize = System.Drawing.Rectangle.FromLTRB(0, 0,
+            System.Drawing.Rectangle captureRect = System.Drawing.Rectangle.FromLTRB(0, 0,
                (int)System.Windows.SystemParameters.WorkArea.Width*b/100, (int)System.Windows.SystemParameters.WorkArea.Height*b/100);
-            System.Drawing.Bitmap img = new System.Drawing.Bitmap(rctPhysicSize.Width, rctPhysicSize.Height,
+            System.Drawing.Bitmap img = new System.Drawing.Bitmap(captureRect.Width, captureRect.Height,
          System.Drawing.Imaging.PixelFormat.Format32bppArgb);
             using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(img))
             {
-                g.CopyFromScreen(rctPhysicSize.X, rctPhysicSize.Y, 0, 0, rctPhysicSize.Size,
+                g.CopyFromScreen(captureRect.X, captureRect.Y, 0, 0, captureRect.Size,
                     System.Drawing.CopyPixelOperation.SourceCopy);
             }
-            System.Windows.Media.Imaging.BitmapSource bitmapSquarCutSourc;
+            System.Windows.Media.Imaging.BitmapSource screenSource;
             IntPtr hBitmap = IntPtr.Zero;
             try
             {
                 // If this conversion throws, the source becomes null and image1 shows no picture.
                 hBitmap = img.GetHbitmap();
-                bitmapSquarCutSourc = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hBitmap,
+                screenSource = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hBitmap,
                     IntPtr.Zero, Int32Rect.Empty,
                     System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
             }
             catch
             {
-                bitmapSquarCutSourc = null;
+                screenSource = null;
             }
             // The source holds its own copy, so the GDI bitmap handle is released.
             if (hBitmap != IntPtr.Zero) DeleteObject(hBitmap);
@@ -69,16 +69,12 @@ namespace peltaza
             bitmapImage = Bitmap2BitmapImage(img);
             img.Dispose();
             
-            image1.Source =bitmapSquarCutSourc;
+            image1.Source =screenSource;
             // image1 is sized to the full work area whatever b is.
             image1.Height = (int)System.Windows.SystemParameters.WorkArea.Height;
             image1.Width = (int)System.Windows.SystemParameters.WorkArea.Width;
 
             System.Windows.Media.Color c = new System.Windows.Media.Color();
-            c.R = 255;
-            c.G = 0;
-            c.B = 0;
-            c.A = 255;
 
             imageMouseUp2(4, 1);
 
@@ -92,14 +88,14 @@ namespace peltaza
             endTime1 = System.DateTime.Now.AddMilliseconds(10);
             while (System.DateTime.Now < endTime1) DoEvents();
         }
-        public void SetBitmap(System.Drawing.Bitmap Img0,string nm) {
-            buttonSvPNG.ToolTip = "重新保存，到 " + nm; 
+        public void SetBitmap(System.Drawing.Bitmap bitmap,string path) {
+            buttonSvPNG.ToolTip = "重新保存，到 " + path; 
             if (Img1 != null) Img1.Dispose();
-            Img1 = Img0;
+            Img1 = bitmap;
             // The one-step backup that 撤销 and 恢复 need before the first edit.
             if (Img02 != null) Img02.Dispose();
-            Img02 = (System.Drawing.Bitmap)Img0.Clone();
-            pngnm = nm;
+            Img02 = (System.Drawing.Bitmap)bitmap.Clone();
+            pngnm = path;
             GridPNG.Visibility = Visibility.Visible;
             // Ink editing stays off until other code sets a different mode.
             inkCanvas.EditingMode = InkCanvasEditingMode.None;

@@ -222,13 +222,13 @@ namespace peltaza
                 if (Bd[Ibd].Width < 5)
                 {
                     Bd[Ibd].Width = 0;
-                    int bN = bdbd[Ibd, 5];
+                    int flags = bdbd[Ibd, 5];
                     collectTimer.IsEnabled = false;
                     Ibd++;
                     if (Ibd >= Nbd) Ibd = Nbd - 1;
                     // Bit 0 of the flags is tested; dtm is moved half a second ahead before
                     // playback continues, which opens button1's undo window.
-                    if ((bN & 1) % 2 > 0)
+                    if ((flags & 1) % 2 > 0)
                     {
                         dtm = DateTime.Now.AddSeconds(0.5);
                         buttonP_Click(null, null);//自动往下播放                                             
@@ -333,7 +333,7 @@ namespace peltaza
             System.Drawing.PointF[]  pfs = new System.Drawing.PointF[stp2.Count];
             System.Drawing.Color co0;
             Graphics g1;
-            System.Drawing.Pen p1;
+            System.Drawing.Pen pen;
             for (int j = 0; j < stp2.Count; j++){
                 pfs[j].X = (float)stp2[j].X;
                 pfs[j].Y = (float)stp2[j].Y;
@@ -353,13 +353,13 @@ namespace peltaza
             Img02 = (Bitmap)Img1.Clone();
 
             g1 = Graphics.FromImage(Img1);
-            p1 = new System.Drawing.Pen(clor, (float)inkCanvas.DefaultDrawingAttributes.Width);
+            pen = new System.Drawing.Pen(clor, (float)inkCanvas.DefaultDrawingAttributes.Width);
             if (pfs.Length > 2)
             {
-                g1.DrawLines(p1, pfs);
+                g1.DrawLines(pen, pfs);
             }
             g1.Dispose();
-            p1.Dispose();
+            pen.Dispose();
             Img121(Img1);
           
         }
@@ -384,7 +384,7 @@ namespace peltaza
                     return;
                 }
 
-                double bottom, ww = inkCanvas.DefaultDrawingAttributes.Width;
+                double bottom;
                 #region 新增加工具条的删除功能
                 // Small removals are not kept, so the taps this handler removes itself never reach
                 // the restore stack; returning here means additions in the same event are not
@@ -418,7 +418,7 @@ namespace peltaza
                     return;
                 }
                 System.Windows.Input.StylusPointCollection sp = strokes[0].StylusPoints.Clone();
-                int j = 0;
+                int j;
                 // In draft mode, points closer than 1 px are dropped first, because juli2 returns
                 // squared distance.
                 if (cy) if (strokes.Count == 1)//草稿
@@ -503,11 +503,11 @@ namespace peltaza
                 if (strokes[0].StylusPoints[0].Y > 10) PasY = (int)strokes[0].StylusPoints[0].Y + 200;
                 Stroke stroke = strokes[0];
                 Rect objectBound = stroke.GetBounds();
-                System.Windows.Media.Color WhiteColor = new System.Windows.Media.Color();
-                WhiteColor.R = 255;
-                WhiteColor.G = 255;
-                WhiteColor.B = 255;
-                WhiteColor.A = 255;
+                System.Windows.Media.Color warnColor = new System.Windows.Media.Color();
+                warnColor.R = 255;
+                warnColor.G = 255;
+                warnColor.B = 255;
+                warnColor.A = 255;
                 // Ink the same colour as the picture's background would not show. Over the picture
                 // both the pen and this stroke turn red. Below the picture only the pen turns red
                 // when it matches the canvas background brush, and the cast fails silently for
@@ -516,10 +516,10 @@ namespace peltaza
                 {
                     if (inkCanvas.DefaultDrawingAttributes.Color == BKColor)
                     {
-                        WhiteColor.B = 0;
-                        WhiteColor.G = 0;
-                        inkCanvas.DefaultDrawingAttributes.Color = WhiteColor;
-                        stroke.DrawingAttributes.Color = WhiteColor;
+                        warnColor.B = 0;
+                        warnColor.G = 0;
+                        inkCanvas.DefaultDrawingAttributes.Color = warnColor;
+                        stroke.DrawingAttributes.Color = warnColor;
                     }
                 }
                 else
@@ -528,9 +528,9 @@ namespace peltaza
                     {
                         if (inkCanvas.DefaultDrawingAttributes.Color == ((System.Windows.Media.SolidColorBrush)inkCanvas.Background).Color)
                         {
-                            WhiteColor.B = 0;
-                            WhiteColor.G = 0;
-                            inkCanvas.DefaultDrawingAttributes.Color = WhiteColor;
+                            warnColor.B = 0;
+                            warnColor.G = 0;
+                            inkCanvas.DefaultDrawingAttributes.Color = warnColor;
                         }
                     }
                     catch (System.Exception)
@@ -714,8 +714,7 @@ namespace peltaza
                 // Stack.ToArray lists items from top to bottom, so sss[0] is the next collection
                 // undo would pop.
                 StrokeCollection[] sss = tempList.ToArray();
-                int k = tempList.Count;
-                if (k > 0) sksel = sss[0];
+                if (tempList.Count > 0) sksel = sss[0];
             }
             catch (System.Exception)
             {
@@ -736,12 +735,12 @@ namespace peltaza
          /// The image is encoded as BMP in memory. Copying into a second Bitmap makes the result
          /// independent of the stream, which is disposed when the using block ends.
          /// </summary>
-         private Bitmap BitmapImage2Bitmap(BitmapImage bitmapImage)
+         private Bitmap BitmapImage2Bitmap(BitmapImage source)
         {
             using (System.IO.MemoryStream ms = new System.IO.MemoryStream())
             {
                 BitmapEncoder enc = new BmpBitmapEncoder();
-                enc.Frames.Add(BitmapFrame.Create(bitmapImage));
+                enc.Frames.Add(BitmapFrame.Create(source));
                 enc.Save(ms);
                 using (Bitmap bmp = new Bitmap(ms))
                     return new Bitmap(bmp);
@@ -777,10 +776,10 @@ namespace peltaza
                 // The whole file is read into memory, read-only and shared with programs that have
                 // it open, and closed, so the BitmapImage reads from a MemoryStream.
                 byte[] bytes;
-                using (BinaryReader sr = new BinaryReader(File.Open(f, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                using (BinaryReader reader = new BinaryReader(File.Open(f, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
                 {
                     FileInfo fi = new FileInfo(f);
-                    bytes = sr.ReadBytes((int)fi.Length);
+                    bytes = reader.ReadBytes((int)fi.Length);
                 }
           
           
@@ -799,15 +798,15 @@ namespace peltaza
                     bd.Margin = new Thickness(0, image1.Height, 0, 0);
                     bd.Width = this.Width;
                 }
-                System.Windows.Media.Color WhiteColor = new System.Windows.Media.Color();
+                System.Windows.Media.Color backgroundColor = new System.Windows.Media.Color();
                 // Outside bji, Img01 is the copy that a PDF import handed over for 恢复.
                 if (bji && Img01 != null)
                 {
                     Img01.Dispose();
                 }
-                Bitmap Img0 = Img1;
+                Bitmap oldImage = Img1;
                 Img1 = BitmapImage2Bitmap(bitmapImage);
-                if (Img0 != null) Img0.Dispose();
+                if (oldImage != null) oldImage.Dispose();
                 Img121(Img1);
                 if (bji|xp) sliderfs.Visibility = Visibility.Visible;
                 // In edit mode (bji) three copies of the picture are kept, the editing panels are
@@ -829,15 +828,15 @@ namespace peltaza
                 // The background colour is read from pixel (1,1) and stored in BKColor for the ink
                 // colour check in StrokesChanged.
                 System.Drawing.Color co = Img1.GetPixel(1, 1);
-                WhiteColor.R = co.R;
-                WhiteColor.G = co.G;
-                WhiteColor.B = co.B;
-                WhiteColor.A = 255;
+                backgroundColor.R = co.R;
+                backgroundColor.G = co.G;
+                backgroundColor.B = co.B;
+                backgroundColor.A = 255;
                 if(!xp)
                 {
-                    inkCanvas.Background = new System.Windows.Media.SolidColorBrush(WhiteColor);
+                    inkCanvas.Background = new System.Windows.Media.SolidColorBrush(backgroundColor);
                 }
-                BKColor = WhiteColor;
+                BKColor = backgroundColor;
 
             }
             catch (System.Exception)
