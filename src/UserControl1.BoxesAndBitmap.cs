@@ -319,7 +319,7 @@ namespace peltaza
             }
 
             s = tdh.Text;
-            string s2 = "";
+            string s2;
 
             // The record count guarantees the text is at least 20·Nbd − 2 long, so the
             // 18-character Substring of the last record always fits.
@@ -398,7 +398,7 @@ namespace peltaza
         {
         }
         /// <summary>
-        /// Keys are compared by their numeric Key values, and each pair triggers the same action.
+        /// Keys are compared by their Key names, and each pair triggers the same action.
         /// Nothing is handled when cgn is past index 2. In ppt mode only the paging pairs are
         /// passed to ev1.
         /// </summary>
@@ -407,21 +407,20 @@ namespace peltaza
 
             if (cgn.SelectedIndex > 2) return;
 
-            int k = (int)e.Key;
+            Key key = e.Key;
             if (ppt)
             {
-                if ((k == 19) | (k == 24)) ev1(7, "n");
-                if ((k == 20) | (k == 26)) ev1(7, "pr");
+                if ((key == Key.PageUp) | (key == Key.Up)) ev1(7, "n");
+                if ((key == Key.PageDown) | (key == Key.Down)) ev1(7, "pr");
                 return;
             }
-            double fwd0 = scr.VerticalOffset + scr.Height;
-            Console.WriteLine("KeyEventArgse.Key: " + k);
+            Console.WriteLine("KeyEventArgse.Key: " + (int)key);
 
-            if ((k == 6) || (k == 45)) cgn.SelectedIndex = (cgn.SelectedIndex + 1) % 3;
-            if ((k == 2) || (k == 3)) shan();
-            if ((k == 19) || (k == 24)) buttonXy_Click(null, null);
-            if ((k == 20) || (k == 26)) buttonSy_Click(null, null);
-            if ((k == 142) || (k == 131))
+            if ((key == Key.Enter) || (key == Key.B)) cgn.SelectedIndex = (cgn.SelectedIndex + 1) % 3;
+            if ((key == Key.Back) || (key == Key.Tab)) shan();
+            if ((key == Key.PageUp) || (key == Key.Up)) buttonXy_Click(null, null);
+            if ((key == Key.PageDown) || (key == Key.Down)) buttonSy_Click(null, null);
+            if ((key == Key.OemComma) || (key == Key.VolumeUp))
             {
                 // Sets dtm half a second ahead so that buttonP_Click takes its forward branch
                 // rather than stepping back.
@@ -435,12 +434,11 @@ namespace peltaza
             if (szyds == null) return;
             if (!szyd) return;
             if (szyds.Count == 0) return;
-            // These keys nudge the szyds strokes 5 units: right for value 25, left for the others.
-            if ((k == 23) || (k == 25) || (k == 156))
+            // These keys nudge the szyds strokes 5 units: right for Key.Right, left for the others.
+            if ((key == Key.Left) || (key == Key.Right) || (key == Key.System))
             {
-                Rect rc3 = szyds.GetBounds();
                 Matrix myMatrix = new Matrix();
-                myMatrix.OffsetX = iif(k == 25, 5, -5);
+                myMatrix.OffsetX = iif(key == Key.Right, 5, -5);
                 szyds.Transform(myMatrix, false);
             }
         }
@@ -770,13 +768,11 @@ namespace peltaza
                     System.Drawing.Font f = FD.Font;
                     System.Drawing.Brush b = new System.Drawing.SolidBrush(clor);
 
-                    System.Drawing.Pen p = new System.Drawing.Pen(clor, (float)inkCanvas.DefaultDrawingAttributes.Width);
-
                     if (tadd.Text.Length > 0)
                     {
                         g.DrawString(tadd.Text, f, b, (float)pt2.X, (float)pt2.Y);
                     }
-                    g.Dispose(); b.Dispose(); p.Dispose();
+                    g.Dispose(); b.Dispose();
                     tadd.Visibility = System.Windows.Visibility.Hidden;
                     radioYD.IsChecked = true;//等于有移动操作了
                 }
@@ -786,10 +782,10 @@ namespace peltaza
                     StylusPointCollection edp = stN.StylusPoints;
                     inkCanvas.Strokes.Remove(stN);
                     System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(Img1);
-                    System.Drawing.Pen p = new System.Drawing.Pen(clor, (float)inkCanvas.DefaultDrawingAttributes.Width);
+                    System.Drawing.Pen pen = new System.Drawing.Pen(clor, (float)inkCanvas.DefaultDrawingAttributes.Width);
 
-                    g.DrawLine(p, (float)edp[0].X, (float)edp[0].Y, (float)edp[1].X, (float)edp[1].Y);
-                    g.Dispose(); p.Dispose();
+                    g.DrawLine(pen, (float)edp[0].X, (float)edp[0].Y, (float)edp[1].X, (float)edp[1].Y);
+                    g.Dispose(); pen.Dispose();
                 }
                 else if (n == 6)
                 {
@@ -910,9 +906,9 @@ namespace peltaza
         /// </summary>
         private void b2b(int fromb)
         {
-            bool bQY = radioFZ.IsChecked.Value;
-            if (yidksed == 2) bQY = true;
-            if (yidksed == 1) bQY = false;
+            bool keepSource = radioFZ.IsChecked.Value;
+            if (yidksed == 2) keepSource = true;
+            if (yidksed == 1) keepSource = false;
 
             bool b = chkTM.IsChecked.Value;
             if (fromb == 1) if (image2m != null) image2m.Dispose();
@@ -920,7 +916,7 @@ namespace peltaza
             int m = Img1.Height;
             int m2 = Img1.Width;
             System.Drawing.Color c = Img1.GetPixel(1, 1);
-            System.Drawing.Color c2 = Img1.GetPixel(1, 1);
+            System.Drawing.Color pixel = Img1.GetPixel(1, 1);
             System.Drawing.Color c3 = Img1.GetPixel(1, 1);
 
             int x = (int)pt1.X;
@@ -950,28 +946,28 @@ namespace peltaza
                         {
                             if (fromb == 1)
                             {
-                                c2 = Img1.GetPixel(x4, y4);
-                                if (!bQY) Img1.SetPixel(x4, y4, c);
+                                pixel = Img1.GetPixel(x4, y4);
+                                if (!keepSource) Img1.SetPixel(x4, y4, c);
                                 // With chkTM checked, background-coloured pixels are lifted as
                                 // fully transparent.
-                                if (c2 == c) c2 = System.Drawing.Color.FromArgb(0);
+                                if (pixel == c) pixel = System.Drawing.Color.FromArgb(0);
 
-                                image2m.SetPixel(x4 - x, y4 - y, c2);
+                                image2m.SetPixel(x4 - x, y4 - y, pixel);
                             }
                             else
                             {
-                                c2 = image2m.GetPixel(x4 - x, y4 - y);
+                                pixel = image2m.GetPixel(x4 - x, y4 - y);
                                 c3 = Img1.GetPixel(x4, y4);
                                 // Pixels that are nearly transparent are skipped. Other pixels
                                 // replace background pixels directly and are blended 2:1 over
                                 // anything else. For example, new R 90 over old R 30 gives 70.
-                                if (c2.A < 200) continue;
-                                if (c3 == c) Img1.SetPixel(x4, y4, c2);
+                                if (pixel.A < 200) continue;
+                                if (c3 == c) Img1.SetPixel(x4, y4, pixel);
                                 else
                                 {
-                                    c2 = System.Drawing.Color.FromArgb(0xff,
-                                        (c2.R * 2 / 3 + c3.R / 3), (c2.G * 2 / 3 + c3.G / 3), (c2.B * 2 / 3 + c3.B / 3));
-                                    Img1.SetPixel(x4, y4, c2);
+                                    pixel = System.Drawing.Color.FromArgb(0xff,
+                                        (pixel.R * 2 / 3 + c3.R / 3), (pixel.G * 2 / 3 + c3.G / 3), (pixel.B * 2 / 3 + c3.B / 3));
+                                    Img1.SetPixel(x4, y4, pixel);
                                 }
                             }
                         }
@@ -979,14 +975,14 @@ namespace peltaza
                         {
                             if (fromb == 1)
                             {
-                                c2 = Img1.GetPixel(x4, y4);
-                                image2m.SetPixel(x4 - x, y4 - y, c2);
-                                if (!bQY) Img1.SetPixel(x4, y4, c);
+                                pixel = Img1.GetPixel(x4, y4);
+                                image2m.SetPixel(x4 - x, y4 - y, pixel);
+                                if (!keepSource) Img1.SetPixel(x4, y4, c);
                             }
                             else
                             {
-                                c2 = image2m.GetPixel(x4 - x, y4 - y);
-                                Img1.SetPixel(x4, y4, c2);
+                                pixel = image2m.GetPixel(x4 - x, y4 - y);
+                                Img1.SetPixel(x4, y4, pixel);
                             }
                         }
                     }
@@ -1001,15 +997,14 @@ namespace peltaza
 
                 System.Windows.Media.Imaging.BitmapImage bi = Bitmap2BitmapImage(image2m);
                 image2.Source = bi; image2.Height = bi.Height; image2.Width = bi.Width;
-                yidksed = 1; if (bQY) yidksed = 2;
+                yidksed = 1; if (keepSource) yidksed = 2;
                 image2.Margin = new Thickness(pt1.X, pt1.Y, 0, 0);
 
                 image2.Visibility = Visibility.Visible;
             }
             else
             {
-                System.Windows.Media.Imaging.BitmapImage bi = Bitmap2BitmapImage(Img1);
-                image1.Source = bi;
+                image1.Source = Bitmap2BitmapImage(Img1);
             }
         }
 

@@ -207,12 +207,12 @@ namespace peltaza
                 {
                     duobx = true;
                     zhixian(e.GetTouchPoint(inkCanvas).Position);
-                    // pxsbxz is set only when jiaoAB is positive, and records which
+                    // pxsbxz is set only when cornerAngle is positive, and records which
                     // near-right-angle case (within 0.2 rad, about 11.5°) the three points fit.
                     // Case 2 covers an axis-aligned corner. The fourth finger reads pxsbxz when it
                     // completes the parallelogram.
-                    double jiaoAB = GetAngle(pt2, pt1, pt3);
-                    if (jiaoAB > 0)
+                    double cornerAngle = GetAngle(pt2, pt1, pt3);
+                    if (cornerAngle > 0)
                     {
                         if (Math.Abs(Math.Abs(GetAngle(pt2, pt3, pt1)) - Math.PI / 2) < 0.2)
                         {
@@ -301,11 +301,11 @@ namespace peltaza
                         // pxsbx stops TouchMove from dragging the last polyline vertex once the
                         // shape has been completed.
                         pxsbx = true;
-                        double jiaoABC = GetAngle(pt2, pt1, pt3);
+                        double cornerAngle = GetAngle(pt2, pt1, pt3);
                         pt1 = p2p(stN.StylusPoints[0]);
                         pt2 = p2p(stN.StylusPoints[1]);
                         pt3 = p2p(stN.StylusPoints[2]);
-                        if (jiaoABC > 0)
+                        if (cornerAngle > 0)
                         {
                             pt4.X = pt2.X;
                             pt4.Y = pt2.Y;
@@ -319,9 +319,9 @@ namespace peltaza
                                 double af = Math.Sqrt((pt4.X - pt1.X) * (pt4.X - pt1.X) + (pt4.Y - pt1.Y) * (pt4.Y - pt1.Y));
                                 double ag = Math.Sqrt((pt3.X - pt1.X) * (pt3.X - pt1.X) + (pt3.Y - pt1.Y) * (pt3.Y - pt1.Y));
                                 // This moves pt3 along the ray from pt1 to pt3 so that its
-                                // distance from pt1 becomes af·cos(jiaoABC), where af is the
+                                // distance from pt1 becomes af·cos(cornerAngle), where af is the
                                 // length from pt1 to pt4.
-                                double ah = af * Math.Cos(jiaoABC) / ag;
+                                double ah = af * Math.Cos(cornerAngle) / ag;
                                 pt3.X = (pt3.X - pt1.X) * ah + pt1.X;
                                 pt3.Y = (pt3.Y - pt1.Y) * ah + pt1.Y;
                             }
@@ -339,7 +339,7 @@ namespace peltaza
                         }
 
                         // Five strokes go into xuxs: three lines from sp1 to each other corner,
-                        // two of them passed to jtou22 depending on the sign of jiaoABC, and two
+                        // two of them passed to jtou22 depending on the sign of cornerAngle, and two
                         // dashed edges sp3–sp4 and sp2–sp4 drawn through xux. All five are added
                         // to the canvas in one call.
                         StrokeCollection xuxs = new StrokeCollection();
@@ -362,9 +362,9 @@ namespace peltaza
                                 if (i == 0) spt.Add(sp2);
                                 if (i == 1) spt.Add(sp3);
                                 if (i == 2) spt.Add(sp4);
-                                if (jiaoABC > 0) if (i == 0) jtou22(xuxs, spt);
-                                if (jiaoABC > 0) if (i == 1) jtou22(xuxs, spt);
-                                if (jiaoABC < 0) if (i == 2) jtou22(xuxs, spt);
+                                if (cornerAngle > 0) if (i == 0) jtou22(xuxs, spt);
+                                if (cornerAngle > 0) if (i == 1) jtou22(xuxs, spt);
+                                if (cornerAngle < 0) if (i == 2) jtou22(xuxs, spt);
                             }
                             if (i == 3)
                             {
@@ -422,7 +422,7 @@ namespace peltaza
             // 2·(int)√300 = 34 dashes. stN is left pointing at the last dash.
             if (TouchId6 == e.TouchDevice.Id) if (!duobx) if (rx > 0)
                     {
-                        StylusPointCollection sp = new StylusPointCollection();
+                        StylusPointCollection sp;
                         StylusPoint gg = new StylusPoint();
                         StrokeCollection xuxs = new StrokeCollection();
                         DrawingAttributes drawingAttributes1 = new DrawingAttributes();
@@ -528,9 +528,7 @@ namespace peltaza
                             szyds.Transform(m, false);
                             return;
                         }
-                        TimeSpan tq;
-                        tq = (System.DateTime.Now - dtt);
-                        double md = tq.TotalMilliseconds;
+                        double md = (System.DateTime.Now - dtt).TotalMilliseconds;
                         // Scrolling updates at most once every 10 ms. Events in between return
                         // without moving the anchors, so their motion adds into the next step.
                         if (md > 10)
@@ -612,21 +610,22 @@ namespace peltaza
                                         stN.DrawingAttributes.Color = es;
                                     }
                                 }
-                    // The zoom step uses bb, the change in length ratio since the last event. When
-                    // setB accepts it, each offset is multiplied by bb, shifted by the average
-                    // movement of the two fingers, and corrected by pt01·(bb−1), which keeps the
-                    // point under the first finger fixed on screen if the content scales by bb.
+                    // The zoom step uses stepFactor, the change in length ratio since the last
+                    // event. When setB accepts it, each offset is multiplied by stepFactor, shifted
+                    // by the average movement of the two fingers, and corrected by
+                    // pt01·(stepFactor−1), which keeps the point under the first finger fixed on
+                    // screen if the content scales by stepFactor.
                     if (fangs)
                     {
                         System.Console.WriteLine("fangs 1 ");
-                        double bb = Math.Pow(zq2 / lfang, 0.5);
+                        double stepFactor = Math.Pow(zq2 / lfang, 0.5);
                         double yyy = scr.VerticalOffset;
                         double xxx = scr.HorizontalOffset;
-                        if (setB(bb))
+                        if (setB(stepFactor))
                         {
                             System.Console.WriteLine("fangs 2 ");
-                            scr.ScrollToVerticalOffset(yyy * bb + (pt01.Y - pt03.Y + pt02.Y - pt04.Y) / 2 + pt01.Y * (bb - 1));
-                            scr.ScrollToHorizontalOffset(xxx * bb + (pt01.X - pt03.X + pt02.X - pt04.X) / 2 + pt01.X * (bb - 1));
+                            scr.ScrollToVerticalOffset(yyy * stepFactor + (pt01.Y - pt03.Y + pt02.Y - pt04.Y) / 2 + pt01.Y * (stepFactor - 1));
+                            scr.ScrollToHorizontalOffset(xxx * stepFactor + (pt01.X - pt03.X + pt02.X - pt04.X) / 2 + pt01.X * (stepFactor - 1));
                         }
                         lfang = zq2;
                         pt01.Y = pt03.Y;
@@ -678,7 +677,6 @@ namespace peltaza
                         else
                         if (k > 5) { k = 5; }
                         rx = Math.Sqrt(Math.Pow(pt1.X - pt4.X, 2) + Math.Pow(pt1.Y - pt4.Y, 2) / k / k);
-                        DrawingAttributes drawingAttributes1 = new DrawingAttributes();
                         for (int i = 0; i < yuand + 7; i++)
                         {
                             pp.X = pt1.X + rx * Math.Cos(6.29 * i / yuand);
