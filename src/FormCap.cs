@@ -371,24 +371,24 @@ namespace peltaza
         {
 			// Settings are read when the call happens, so a later track-bar release processes the
 			// photo again with the new values.
-			int v = trackShu.Value;
+			int quarterTurns = trackShu.Value;
 			VC.CopyToClipBorad();
 			// A null image ends the call, so nothing is shown or saved.
-			Image cp = VC.getCaptureImage();
-			if (cp == null)
+			Image photo = VC.getCaptureImage();
+			if (photo == null)
 				return;
 			else
             {
 				// Every rotation, 0° included, goes through GetRotateImage, which is also where
 				// contrast and brightness are applied; the capture, a copy of its own, is then
 				// released.
-				using (Image cp0 = cp)
-					cp = (Bitmap)GetRotateImage(cp0, v * 90);
+				using (Image capture = photo)
+					photo = GetRotateImage(capture, quarterTurns * 90);
 				// The preview gets the processed image, which is then written to zp<captri>.bmp in
 				// the working directory, replacing any earlier file with that number.
-				pictureBox1.Image = cp;
+				pictureBox1.Image = photo;
 				//保存
-				cp.Save("zp" + captri + ".bmp", ImageFormat.Bmp);
+				photo.Save("zp" + captri + ".bmp", ImageFormat.Bmp);
 
 			}
 		}
@@ -409,7 +409,7 @@ namespace peltaza
 				w2 = srcImage.Height;
 				h2 = srcImage.Width;
 			}
-			Bitmap bmp = null;
+			Bitmap bmp;
 
 			Graphics g = null;
 			try
@@ -418,22 +418,22 @@ namespace peltaza
 				bmp = new Bitmap(w2, h2);
 				g = Graphics.FromImage(bmp);
 				//定位起始点 x,y   
-				Point cPoint = new Point(w2 / 2, h2 / 2);
+				Point center = new Point(w2 / 2, h2 / 2);
 				//把起始位置定位到图片的中心。
-				g.TranslateTransform(cPoint.X, cPoint.Y);//原点 
+				g.TranslateTransform(center.X, center.Y);//原点 
 				// Translate, rotate, translate back turns the drawing about the canvas centre: for
 				// 640×480 at 90° the image is drawn at (−80, 80) at size 640×480, and turned about
 				// (240, 320) it exactly fills the 480×640 canvas.
 				g.RotateTransform(angle);//开始旋转画布 
 				//再将起始位置归回；  
-				g.TranslateTransform(-cPoint.X, -cPoint.Y);
+				g.TranslateTransform(-center.X, -center.Y);
 				//定位画图要画的位置的意思  
 				//如果w2>w那么画布将变宽，此时画图起始点将为（w2-w）/ 2  
 				//画图起始位置x的坐标为（w2-w）/ 2  
 				//画图起始位置y的坐标为（h2-h）/2  
-				Point t = new Point((w2 - w) / 2, (h2 - h) / 2);
+				Point drawOrigin = new Point((w2 - w) / 2, (h2 - h) / 2);
 				//画图  
-				g.DrawImage(srcImage, new Rectangle(t.X, t.Y, w, h));
+				g.DrawImage(srcImage, new Rectangle(drawOrigin.X, drawOrigin.Y, w, h));
 				g.ResetTransform();
 				g.Save();
 			}
@@ -499,11 +499,10 @@ namespace peltaza
 		}
 
 		//收缩255
-		public byte v255(int v0)
+		public byte v255(int v)
         {
 			// Clamps to the range 0 to 255 before the byte cast, so 272 gives 255 and −20 gives 0
 			// instead of wrapping around.
-			int v = v0;
 			if (v > 255)
 				v = 255;
 			if (v < 0)
@@ -536,7 +535,7 @@ namespace peltaza
 			//声明 Three byte-Array 
 			byte[] SourceBytes = new byte[SourceValue];
 
-			//ARGB顺序 
+			//BGRA顺序 
 			// Copy the RGB values into the arry. 
 			System.Runtime.InteropServices.Marshal.Copy(ptr, SourceBytes, 0, SourceValue);
 
@@ -589,7 +588,7 @@ namespace peltaza
 			//声明 Three byte-Array 
 			byte[] SourceBytes = new byte[SourceValue];
 
-			//ARGB顺序 
+			//BGRA顺序 
 			// Copy the RGB values into the arry. 
 			System.Runtime.InteropServices.Marshal.Copy(ptr, SourceBytes, 0, SourceValue);
 
@@ -645,7 +644,7 @@ namespace peltaza
 			int SourceValue = width * height * 4;
 			//声明 Three byte-Array 
 			byte[] SourceBytes = new byte[SourceValue];
-			//ARGB顺序 
+			//BGRA顺序 
 			// Copy the RGB values into the arry. 
 			System.Runtime.InteropServices.Marshal.Copy(ptr, SourceBytes, 0, SourceValue);
 			// A positive delta moves bright and dark pixels further apart; a negative delta pulls
@@ -701,7 +700,7 @@ namespace peltaza
 			//定义数组长度 
 			int SourceValue = width * height * 4;
 			//声明 Three byte-Array 
-			byte[] SourceBytes = new byte[SourceValue]; //ARGB顺序 
+			byte[] SourceBytes = new byte[SourceValue]; //BGRA顺序 
 			// Copy the RGB values into the arry.
 			System.Runtime.InteropServices.Marshal.Copy(ptr, SourceBytes, 0, SourceValue);
 			for (int i = 0; i < SourceBytes.Length; i += 4)

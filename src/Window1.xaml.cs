@@ -321,7 +321,7 @@ using System.Windows.Xps.Packaging;
         /// </summary>
         public SlideShowView OSlideShowView { get; private set; }
       
-            public static Microsoft.Office.Interop.PowerPoint.Application myAppication { get; set; }
+            public static Microsoft.Office.Interop.PowerPoint.Application pptApplication { get; set; }
         
         private void checkBox_Click(object sender, RoutedEventArgs e)
         {
@@ -375,8 +375,8 @@ using System.Windows.Xps.Packaging;
                 // Marshal.GetActiveObject returns the PowerPoint instance that is already running.
                 // It throws if there is none, and reading SlideShowWindow throws if no show is
                 // playing. Both cases end in the catch.
-                myAppication = (Microsoft.Office.Interop.PowerPoint.Application)Marshal.GetActiveObject("PowerPoint.Application");
-                OSlideShowView = myAppication.ActivePresentation.SlideShowWindow.View;
+                pptApplication = (Microsoft.Office.Interop.PowerPoint.Application)Marshal.GetActiveObject("PowerPoint.Application");
+                OSlideShowView = pptApplication.ActivePresentation.SlideShowWindow.View;
 
                 pptd.Content = "ppt ✓";
                 pptma = true;
@@ -525,7 +525,7 @@ using System.Windows.Xps.Packaging;
 
         private void checkbk_Click(object sender, RoutedEventArgs e)
         {
-            Visibility vb = Visibility.Visible;
+            Visibility vb;
             // checkql shares this handler. Its click only toggles IsChecked, which is read
             // elsewhere.
             if (checkbk == sender)

@@ -93,7 +93,7 @@ namespace peltaza
             inkCanvas.Strokes.Add(s1);
             s0.DrawingAttributes.Width = 4;
             s0.DrawingAttributes.Height = 4;
-            s0.DrawingAttributes.Color = System.Windows.Media.Color.FromArgb(66, 255 - 255, 255 - 255, 255 - 255);
+            s0.DrawingAttributes.Color = System.Windows.Media.Color.FromArgb(66, 0, 0, 0);
         }
 
         private void Window_SizeChanged(object sender, SizeChangedEventArgs e)
@@ -176,12 +176,12 @@ namespace peltaza
                 // If the clipboard holds no image, bmp1 keeps its previous value. If there never
                 // was one, Convert24to32 throws and the catch leaves the view as it was. The
                 // bitmap it converts and the previous bmp1 are released.
-                System.Drawing.Bitmap bmp0 = bmp1;
+                System.Drawing.Bitmap previousBitmap = bmp1;
                 if (System.Windows.Clipboard.ContainsImage()) bmp1 = ToBitmap(System.Windows.Clipboard.GetImage());
-                System.Drawing.Bitmap bmp24 = bmp1;
-                bmp1 = Convert24to32(bmp24);
-                bmp24.Dispose();
-                if (bmp0 != null) bmp0.Dispose();
+                System.Drawing.Bitmap pastedBitmap = bmp1;
+                bmp1 = Convert24to32(pastedBitmap);
+                pastedBitmap.Dispose();
+                if (previousBitmap != null) previousBitmap.Dispose();
                 string[] c1 = System.Windows.Clipboard.GetDataObject().GetFormats();
                 string c2 = c1.ToString() + "1";
                 image1.Source = ToBitmapSource(bmp1);
@@ -195,46 +195,46 @@ namespace peltaza
                 im[3].Margin = new System.Windows.Thickness(bmp1.Width - 20, 0, 0, 0);
                 p5();
             }
-            catch (Exception ex1)
+            catch (Exception)
             {
 
             }
             buttC2(sender);
         }
         /// <summary>
-        /// Linear interpolation: b = 0 gives v1 and b = 1 gives v2, for example v3(10, 30, 0.25) =
-        /// 15. The parameter b hides the zoom field.
+        /// Linear interpolation: fraction = 0 gives from and fraction = 1 gives to, for example
+        /// v3(10, 30, 0.25) = 15.
         /// </summary>
-        double v3(double v1, double v2, double b)
+        double v3(double from, double to, double fraction)
         {
-            return v1 + (v2 - v1) * b;
+            return from + (to - from) * fraction;
         }
         private void butzh_Click(object sender, RoutedEventArgs e)
         {
-            int width2, hight2;
-            int x5, y5;
-            Point[] po = new Point[5];
+            int outputHeight, outputWidth;
+            int sourceX, sourceY;
+            Point[] corners = new Point[5];
             // Nothing has been pasted yet, so there is nothing to convert.
             if (bmp1 == null) return;
             buttC1(sender);
-            int width = bmp1.Width;
-            int hight = bmp1.Height;
+            int sourceWidth = bmp1.Width;
+            int sourceHeight = bmp1.Height;
             for (int i = 0; i < 4; i++)
             {
                 // Corner points are the handle centres in canvas units, the same units the pixel
                 // lookups below use.
-                po[i].X = im[i].Margin.Left + 10;
-                po[i].Y = im[i].Margin.Top + 10;
+                corners[i].X = im[i].Margin.Left + 10;
+                corners[i].Y = im[i].Margin.Top + 10;
             }
 
 
-            // width2 is the output row count, the longer of the left and right edge heights.
-            // hight2 is the column count, the longer of the top and bottom edge widths. A result
+            // outputHeight is the output row count, the longer of the left and right edge heights.
+            // outputWidth is the column count, the longer of the top and bottom edge widths. A result
             // that is not positive, with the handles crossed, converts nothing and leaves the
             // right view as it was.
-            width2 = (int)Math.Max(im[1].Margin.Top - im[0].Margin.Top, im[2].Margin.Top - im[3].Margin.Top);
-            hight2 = (int)Math.Max(im[3].Margin.Left - im[0].Margin.Left, im[2].Margin.Left - im[1].Margin.Left);
-            if (width2 <= 0 || hight2 <= 0)
+            outputHeight = (int)Math.Max(im[1].Margin.Top - im[0].Margin.Top, im[2].Margin.Top - im[3].Margin.Top);
+            outputWidth = (int)Math.Max(im[3].Margin.Left - im[0].Margin.Left, im[2].Margin.Left - im[1].Margin.Left);
+            if (outputHeight <= 0 || outputWidth <= 0)
             {
                 buttC2(sender);
                 return;
@@ -242,29 +242,29 @@ namespace peltaza
 
             // The previous result is released once the new one exists: the right view and the
             // clipboard hold copies.
-            System.Drawing.Bitmap bmp3 = bmp2;
-            bmp2 = new System.Drawing.Bitmap(hight2, width2);
-            if (bmp3 != null) bmp3.Dispose();
+            System.Drawing.Bitmap previousResult = bmp2;
+            bmp2 = new System.Drawing.Bitmap(outputWidth, outputHeight);
+            if (previousResult != null) previousResult.Dispose();
             Graphics g = Graphics.FromImage(bmp2);
             // Fills bmp2 with the whole source scaled to fit, so output pixels whose sample falls
             // outside bmp1 keep that background.
-            g.DrawImage(bmp1, 0, 0, hight2, width2);
+            g.DrawImage(bmp1, 0, 0, outputWidth, outputHeight);
             g.Dispose();
 
-            for (int ii = 0; ii < width2; ii++)
+            for (int row = 0; row < outputHeight; row++)
             {
-                for (int jj = 0; jj < hight2; jj++)
+                for (int column = 0; column < outputWidth; column++)
                 {
-                    double rate1 = (double)jj / hight2;
+                    double columnFraction = (double)column / outputWidth;
 
-                    // Bilinear mapping: rate1 moves along the top edge (corner 0 to 3) and the
-                    // bottom edge (corner 1 to 2), then ii / width2 moves between those two
+                    // Bilinear mapping: columnFraction moves along the top edge (corner 0 to 3) and the
+                    // bottom edge (corner 1 to 2), then row / outputHeight moves between those two
                     // points, and the cast truncates to a whole pixel. For example, handle margins
                     // (0,0), (0,100), (200,100) and (200,0) give 200 columns and 100 rows, and
                     // output pixel (50, 25) samples source pixel (60, 35).
-                    x5 = (int)v3(v3(po[0].X, po[3].X, rate1), v3(po[1].X, po[2].X, rate1), (double)ii / width2);
-                    y5 = (int)v3(v3(po[0].Y, po[3].Y, rate1), v3(po[1].Y, po[2].Y, rate1), (double)ii / width2);
-                    if (x5 >= 0 && y5 >= 0 && x5 < width && y5 < hight) bmp2.SetPixel(jj, ii, bmp1.GetPixel(x5, y5));
+                    sourceX = (int)v3(v3(corners[0].X, corners[3].X, columnFraction), v3(corners[1].X, corners[2].X, columnFraction), (double)row / outputHeight);
+                    sourceY = (int)v3(v3(corners[0].Y, corners[3].Y, columnFraction), v3(corners[1].Y, corners[2].Y, columnFraction), (double)row / outputHeight);
+                    if (sourceX >= 0 && sourceY >= 0 && sourceX < sourceWidth && sourceY < sourceHeight) bmp2.SetPixel(column, row, bmp1.GetPixel(sourceX, sourceY));
                 }
             }
             image2.Source = ToBitmapSource(bmp2);
@@ -327,10 +327,9 @@ namespace peltaza
             {
                 // Maps the slider range 0 to 20 onto 1/3 to 3, with the default of 10 giving 1.
                 b = Math.Pow(3, slider.Value / 10 - 1);
-                System.Windows.Media.Transform tt1 = new ScaleTransform(b, b);
-                this.inkCanvas.LayoutTransform = tt1;
+                this.inkCanvas.LayoutTransform = new ScaleTransform(b, b);
             }
-            catch (Exception ex1)
+            catch (Exception)
             {
 
 
@@ -357,13 +356,10 @@ namespace peltaza
         {
             try
             {
-                // A local factor: the right view has no handles, so the field b stays the left
-                // view's zoom.
-                double b = Math.Pow(3, slider2.Value / 10 - 1);
-                System.Windows.Media.Transform tt1 = new ScaleTransform(b, b);
-                this.inkCanvas2.LayoutTransform = tt1;
+                double rightZoom = Math.Pow(3, slider2.Value / 10 - 1);
+                this.inkCanvas2.LayoutTransform = new ScaleTransform(rightZoom, rightZoom);
             }
-            catch (Exception ex1)
+            catch (Exception)
             {
 
 

@@ -29,26 +29,26 @@ namespace peltaza.Tests
 		[Fact]
 		public void AboutBoxPngHoldsFilledValuesAfterOk()
 		{
-			AboutBoxPNG w = new AboutBoxPNG();
-			w.fn = "Pdf.Png";
-			w.setpg("1-9");
-			w.spg = "";
-			w.Shown += (s, e) =>
+			AboutBoxPNG aboutBox = new AboutBoxPNG();
+			aboutBox.fn = "Pdf.Png";
+			aboutBox.setpg("1-9");
+			aboutBox.spg = "";
+			aboutBox.Shown += (s, e) =>
 			{
-				Get<TextBox>(w, "textSize").Text = "80";
-				Get<TextBox>(w, "textPg").Text = "1-3,5";
-				Get<TextBox>(w, "textFn").Text = "课件.Png";
-				Get<TextBox>(w, "textYse").Text = "FF102030";
-				Get<NumericUpDown>(w, "nUpDwuc").Value = 40;
-				Get<CheckBox>(w, "checkLl").Checked = true;
-				Get<NumericUpDown>(w, "nUpDjg").Value = 15;
-				Get<CheckBox>(w, "checkLl21").Checked = true;
-				Get<Button>(w, "buttonOK").PerformClick();
+				Get<TextBox>(aboutBox, "textSize").Text = "80";
+				Get<TextBox>(aboutBox, "textPg").Text = "1-3,5";
+				Get<TextBox>(aboutBox, "textFn").Text = "课件.Png";
+				Get<TextBox>(aboutBox, "textYse").Text = "FF102030";
+				Get<NumericUpDown>(aboutBox, "nUpDwuc").Value = 40;
+				Get<CheckBox>(aboutBox, "checkLl").Checked = true;
+				Get<NumericUpDown>(aboutBox, "nUpDjg").Value = 15;
+				Get<CheckBox>(aboutBox, "checkLl21").Checked = true;
+				Get<Button>(aboutBox, "buttonOK").PerformClick();
 			};
-			w.ShowDialog();
-			Assert.Equal(DialogResult.OK, w.DialogResult);
+			aboutBox.ShowDialog();
+			Assert.Equal(DialogResult.OK, aboutBox.DialogResult);
 			Assert.Equal(new object[] { "80", "1-3,5", "课件.Png", "FF102030", true, true, true, 40, 15 },
-				new object[] { w.size, w.spg, w.fn, w.yse, w.Bfs, w.Bll, w.Bll21, w.wuc, w.jgxs });
+				new object[] { aboutBox.size, aboutBox.spg, aboutBox.fn, aboutBox.yse, aboutBox.Bfs, aboutBox.Bll, aboutBox.Bll21, aboutBox.wuc, aboutBox.jgxs });
 		}
 	}
 }
