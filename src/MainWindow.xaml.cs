@@ -467,16 +467,16 @@ namespace peltaza {
 									if (nm[1] == 's') {
 										int i0 = int.Parse(nm[2].ToString() ?? "");
 										int p2 = int.Parse(nm[3].ToString() ?? "");
-										u[i0].imageMouseUp2(p2, 2);
-										if (u[i0].colour1 == p2) { u[i0].imageMouseUp2(p2 + 4, 1); }
+										u[i0].SetColourSlot(p2, 2);
+										if (u[i0].colour1 == p2) { u[i0].SetColourSlot(p2 + 4, 1); }
 									}
 								}
 								if (nm[0] == 'y') {
 									if (nm[1] == 's') {
 										int i0 = int.Parse(nm[2].ToString() ?? "");
 										int p2 = int.Parse(nm[3].ToString() ?? "");
-										u[i0].imageMouseUp2(p2, 1);
-										if (u[i0].colour1 == p2) { u[i0].imageMouseUp2(p2 + 4, 1); }
+										u[i0].SetColourSlot(p2, 1);
+										if (u[i0].colour1 == p2) { u[i0].SetColourSlot(p2 + 4, 1); }
 									}
 								}
 							}
@@ -1786,7 +1786,7 @@ namespace peltaza {
 			// are down are injected again unchanged; when it reaches 0, the next token is read. 慢
 			// makes each step last 10 ticks and 快 one tick. d1 or d2 with x,y puts finger 1 or 2
 			// down, m1 or m2 moves it, and u1 or u2 lifts it. A token like 2d2 puts finger 2 down
-			// again where it was, cN calls u1.imageMouseUp2(N, 1), and any other token, including
+			// again where it was, cN calls u1.SetColourSlot(N, 1), and any other token, including
 			// an empty one, is skipped.
 			string jgs;int x,y;
 			// While paused the countdown stops, so the current contacts keep being re-sent.
@@ -1876,7 +1876,7 @@ namespace peltaza {
 				}else
 				if (jgs.IndexOf("c")==0){
 						jcsI++;
-						u1.imageMouseUp2(int.Parse(jgs[1].ToString() ?? ""),1);
+						u1.SetColourSlot(int.Parse(jgs[1].ToString() ?? ""),1);
 						// Setting jctI to 1 reads the next token on the following tick instead of
 						// waiting a full step.
 						jctI = 1;

@@ -198,7 +198,7 @@ namespace peltaza
             int clrN = (int)(p_image.X * 16.0 / image.Width);
 
             if (cy) return;
-            imageMouseUp2(clrN, 2); e.Handled = true;
+            SetColourSlot(clrN, 2); e.Handled = true;
         }
 
         private void image_MouseUp(object sender, System.Windows.Input.MouseButtonEventArgs e)
@@ -213,10 +213,10 @@ namespace peltaza
             // the background instead (mode 2).
             if (DateTime.Now < dtm)
             {
-                imageMouseUp2(clrN, 1);
+                SetColourSlot(clrN, 1);
             }
             else
-                imageMouseUp2(clrN, 2);
+                SetColourSlot(clrN, 2);
         }
         /// <summary>
         /// Applies colour slot clr, in the same 16-slot byte layout as above. Mode 1 sets the ink
@@ -224,7 +224,7 @@ namespace peltaza
         /// mode. Mode 2 sets the canvas background and gives bd a border whose channels are each
         /// shifted by 0x80.
         /// </summary>
-        public void imageMouseUp2(int clr, int n)
+        public void SetColourSlot(int clr, int n)
         {
             byte[] b = new byte[] { 255, 255, 255, 255, 0, 255, 255, 255, 0, 0, 255, 255, 255, 0, 0, 0, 255, 0, 0, 0, 255, 127, 127, 127, 127, 0, 127, 127, 127, 0, 0, 127, 127, 127, 0, 0, 0, 127, 0, 0, 0, 127, 0, 47, 0, 0, 0, 0 };
 
@@ -266,7 +266,7 @@ namespace peltaza
         /// </summary>
         public void pptma(bool v)
         {
-            ppt = v; imageMouseUp2(4, 1); gaoji = 1; cgn.SelectedIndex = gaoji;
+            ppt = v; SetColourSlot(4, 1); gaoji = 1; cgn.SelectedIndex = gaoji;
         }
         private void richT0_LostFocus(object sender, System.Windows.RoutedEventArgs e)
         {
@@ -499,7 +499,7 @@ namespace peltaza
         /// <summary>
         /// Steps forward. It first advances through the captures up to captrN, then works through
         /// the boxes. Within the dtm deadline, it scrolls box Ibd into view and starts
-        /// collectTimer; otherwise it steps back.
+        /// revealTimer; otherwise it steps back.
         /// </summary>
         private void buttonP_Click(object sender, System.Windows.RoutedEventArgs e)
         {
@@ -521,7 +521,7 @@ namespace peltaza
 
                         if (bdbd[Ibd, 1] < scr.VerticalOffset)
                             scr.ScrollToVerticalOffset(bdbd[Ibd, 1]);
-                        collectTimer.IsEnabled = true;
+                        revealTimer.IsEnabled = true;
                     }
                     else buttonP_ContextMenuOpening(null, null);
 

@@ -76,7 +76,7 @@ namespace peltaza
 
             System.Windows.Media.Color c = new System.Windows.Media.Color();
 
-            imageMouseUp2(4, 1);
+            SetColourSlot(4, 1);
 
             c.R = 255;
             c.G = 255;

@@ -306,14 +306,14 @@ namespace peltaza
                 case "选择移动":
                     // This entry is a toggle, not a mode: the list returns to the current drawing
                     // entry and szyd flips. Switching on stores the current sksel in szyds and
-                    // pushes it onto tempList.
+                    // pushes it onto undoStack.
                     this.cgn.SelectedIndex = this.gaoji;
                     this.szyd = !this.szyd;
                     if (this.szyd)
                     {
                         this.cn13.Text = "移动等：选择笔画为可移动旋转放缩 [√]";
                         this.szyds = this.sksel;
-                        this.tempList.Push(this.sksel);
+                        this.undoStack.Push(this.sksel);
                     }
                     else
                     {

@@ -3,10 +3,10 @@
  * loads a file into image1 and into the bitmap Img1, and takes BKColor and the canvas background
  * from one pixel of the picture. inkCanvas_StrokesChanged is the hub for each new stroke: it is
  * drawn into Img1 when radioX is checked, dropped if tiny, turned into a page or reveal step if it
- * is a long vertical swipe, or else thinned, pushed on the undo stack tempList and passed to ev2
+ * is a long vertical swipe, or else thinned, pushed on undoStack and passed to ev2
  * listeners. Strokes that leave the canvas go onto csList, and button1 restores them.
  * button1_Click undoes instead while the time dtm lies in the future, so every path that moves dtm
- * changes what that button does. collectTimer narrows the Bd borders one at a time, with Ibd
+ * changes what that button does. revealTimer narrows the Bd borders one at a time, with Ibd
  * running up to Nbd, to play reveal steps.
  */
 using System;
@@ -45,7 +45,7 @@ namespace peltaza
         /// Undo stack of kept stroke collections; shanl pops it and removes the popped strokes from
         /// the canvas.
         /// </summary>
-        private Stack<StrokeCollection> tempList = new Stack<StrokeCollection>();
+        private Stack<StrokeCollection> undoStack = new Stack<StrokeCollection>();
         /// <summary>
         /// Restore stack holding every non-small collection removed from the canvas, including
         /// strokes removed by undo; button1_ContextMenuOpening pops it.
@@ -66,7 +66,7 @@ namespace peltaza
         /// <summary>
         /// Ticks every 50 ms while enabled and drives the narrowing of Bd[Ibd] in Timer_Tick.
         /// </summary>
-        private DispatcherTimer collectTimer = new DispatcherTimer();
+        private DispatcherTimer revealTimer = new DispatcherTimer();
         Point pt1 = new Point(), pt2 = new Point(), pt3 = new Point(), pt4 = new Point(), pt5 = new Point(), pt6 = new Point();
         Point pt01 = new Point(), pt02 = new Point(), pt03 = new Point(), pt04 = new Point();
         /// <summary>
@@ -188,9 +188,9 @@ namespace peltaza
             BKColor.B = 0;
             // Each tick makes a border 10% + 2 px narrower and moves its left margin right by the
             // same amount, so its right edge stays in place; widths run 100 → 88 → 77.2 and so on.
-            collectTimer.Interval = new System.TimeSpan(0, 0, 0, 0, 50);
-            collectTimer.IsEnabled = false;
-            collectTimer.Tick += new EventHandler(Timer_Tick);
+            revealTimer.Interval = new System.TimeSpan(0, 0, 0, 0, 50);
+            revealTimer.IsEnabled = false;
+            revealTimer.Tick += new EventHandler(Timer_Tick);
 
             cgn.SelectedIndex = 0;
             // Passing true lets image_MouseDown run even for MouseDown events the buttons have
@@ -211,7 +211,7 @@ namespace peltaza
             if (Ibd >= Nbd)
             {
                 Ibd = Nbd - 1;
-                collectTimer.IsEnabled = false;
+                revealTimer.IsEnabled = false;
                 return;
             }
             // Any exception is ignored and ends the tick, for example indexing Bd with Ibd at -1.
@@ -223,7 +223,7 @@ namespace peltaza
                 {
                     Bd[Ibd].Width = 0;
                     int flags = bdbd[Ibd, 5];
-                    collectTimer.IsEnabled = false;
+                    revealTimer.IsEnabled = false;
                     Ibd++;
                     if (Ibd >= Nbd) Ibd = Nbd - 1;
                     // Bit 0 of the flags is tested; dtm is moved half a second ahead before
@@ -570,7 +570,7 @@ namespace peltaza
                             strokes[0].StylusPoints = sp;
                         }
                 // Only strokes that reach this point can be undone.
-                tempList.Push(strokes);
+                undoStack.Push(strokes);
                 sk0 = strokes;
                 
                 // When sharing is on, strokes whose top is above -90 are sent with the fill of the
@@ -695,14 +695,14 @@ namespace peltaza
         /// </summary>
         public void shanl()
         {
-            if (!(tempList.Count > 0)) return;
-            StrokeCollection stk = tempList.Pop();
+            if (!(undoStack.Count > 0)) return;
+            StrokeCollection stk = undoStack.Pop();
             if (stk == null) return;
             sDel = stk;
             // A collection being moved as the selection is pushed back and left in place.
             if (szyd)if(stk == szyds)
                 {
-                    tempList.Push(stk);
+                    undoStack.Push(stk);
                 return;
                     }
             if (Nedit > 0) Nedit--;
@@ -713,8 +713,8 @@ namespace peltaza
                 if (inkCanvas.Strokes.IndexOf(stk[0]) > -1) inkCanvas.Strokes.Remove(stk);
                 // Stack.ToArray lists items from top to bottom, so sss[0] is the next collection
                 // undo would pop.
-                StrokeCollection[] sss = tempList.ToArray();
-                if (tempList.Count > 0) sksel = sss[0];
+                StrokeCollection[] sss = undoStack.ToArray();
+                if (undoStack.Count > 0) sksel = sss[0];
             }
             catch (System.Exception)
             {
@@ -790,7 +790,7 @@ namespace peltaza
                 this.image1.Source = bitmapImage;
                 this.image1.Height = bitmapImage.Height;
                 this.image1.Width = bitmapImage.Width;
-                if (!xp)  imageMouseUp2(1, 1);
+                if (!xp)  SetColourSlot(1, 1);
                 el.Margin = new Thickness(image1.Width + 500, image1.Height + 800, 0, 0);
                 // bd is moved down to the bottom of the picture unless it already sits lower.
                 if (bd.Margin.Top < image1.Height)
