@@ -354,14 +354,21 @@ using System.Windows.Xps.Packaging;
             }
             catch (Exception)
             {
-                pptma = false;
-                OSlideShowView = null;
-                pptd.Content = "ppt X";
-                u1.ppt = false; 
+                DetachShow();
             }
 
         }
 
+        /// <summary>
+        /// Lets go of the show after a slide call failed: keys and clicks no longer step slides.
+        /// </summary>
+        void DetachShow()
+        {
+            pptma = false;
+            OSlideShowView = null;
+            pptd.Content = "ppt X";
+            u1.ppt = false;
+        }
         /// <summary>
         /// 打开ppt
         /// </summary>
@@ -431,10 +438,7 @@ using System.Windows.Xps.Packaging;
                 }
                 catch (Exception)
                 {
-                    pptma = false;
-                    OSlideShowView = null;
-                    pptd.Content = "ppt X";
-                    u1.ppt = false;
+                    DetachShow();
                 }
             }
             // Every key is marked handled, with or without a show, so no key reaches the controls
